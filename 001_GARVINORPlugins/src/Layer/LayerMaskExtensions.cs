@@ -1,0 +1,27 @@
+using UnityEngine;
+
+namespace GARVINOR.Plugins.Layer
+{
+	public static class LayerMaskExtensions
+	{
+		public static bool ContainLayer(this LayerMask mask, int layer)
+		{
+			return ContainLayer(mask.value, layer);
+		}
+		
+		public static bool ContainLayer(this int mask, int layer)
+		{
+			return (mask & 1 << layer)!=0;
+		}
+		
+		public static bool ContainLayer(this int mask, string layer)
+		{
+			return ContainLayer(mask, LayerMask.NameToLayer(layer));
+		}
+		
+		public static int GetAddLayer(this int mask, string layer)
+		{
+			return mask | 1 << LayerMask.NameToLayer(layer);
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace GARVINOR.Plugins.UI
+{
+    public class HiddenCanvas : AdvancedUIMonoBehaviour
+    {
+        public static HiddenCanvas Instance;
+
+        [SerializeField] private GameObject markerPfb = null;
+
+        public HiddenCanvas()
+        {
+            Instance = this;
+        }
+
+        public GameObject MarkerPfb
+        {
+            get { return markerPfb; }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace GARVINOR.Plugins.UI
+{
+    public class TestUIList : UIList<object>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using GARVINOR.Plugins.UI;
+using UnityEngine;
+
+namespace GARVINOR.Games.Gladiabots
+{
+    public class AINodeTargetFilterCategoryUIList : UIList<AINodeTargetFilterCategory>
+    {
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+
+namespace GARVINOR.Games.Gladiabots
+{
+	public enum AINodeTargetSelector
+	{
+		Any,
+		Closest,
+		Furthest,
+		Weakest,
+		Strongest,
+		WeakestShield,
+		StrongestShield
+	}
+
+	[Serializable]
+	public struct AINodeTargetSelectorConfig
+	{
+		public AINodeTargetSelector TargetSelector;
+		public Sprite Sprite;
+		public bool Disabled;
+	}
+}

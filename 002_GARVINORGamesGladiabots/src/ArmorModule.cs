@@ -1,0 +1,9 @@
+namespace GARVINOR.Games.Gladiabots
+{
+	public enum ArmorModule
+	{
+		LightWeight,
+		Reinforced,
+		Carapace
+	}
+} // ns Gladiabots

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace GARVINOR.Games.Gladiabots
+{
+	public class BotEditorScreen : GladiabotsUIScreen
+	{
+
+	}
+}

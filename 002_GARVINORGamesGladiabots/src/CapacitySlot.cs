@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace GARVINOR.Games.Gladiabots
+{
+	public class CapacitySlot : MonoBehaviour {
+	}
+}

@@ -1,0 +1,8 @@
+using GARVINOR.Plugins.Audio;
+
+namespace GARVINOR.Games.Gladiabots
+{
+	public class GladiabotsAudioManager : AudioManager
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace GARVINOR.Games.Gladiabots
+{
+	public enum LocomotionModule
+	{
+		UAV,
+		Quadruped,
+		Biped,
+	}
+} // ns Gladiabots

@@ -1,0 +1,9 @@
+namespace GARVINOR.Games.Gladiabots
+{
+	public enum WeaponModule
+	{
+		Railgun,
+		MachineGun,
+		Shotgun,
+	}
+} // ns Gladiabots
