@@ -1,12 +1,8 @@
 using UnityEngine;
 using GARVINOR.Plugins.UI;
 using GARVINOR.Plugins.Pooling;
-using GARVINOR.Plugins.Sound;
 using GARVINOR.Plugins.Camera;
-using GARVINOR.Plugins.Color;
 using GARVINOR.Plugins.Vector;
-using GARVINOR.Plugins.Tweening;
-using GARVINOR.Plugins.Particles;
 using GARVINOR.Plugins.DeterministGame;
 using UnityEngine.Serialization;
 

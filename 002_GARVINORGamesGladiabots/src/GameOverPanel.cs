@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GARVINOR.Plugins.UI;
-using GARVINOR.Plugins.Map;
-using GARVINOR.Plugins.Debug;
-using GARVINOR.Plugins.Serialization;
 
 namespace GARVINOR.Games.Gladiabots;
 

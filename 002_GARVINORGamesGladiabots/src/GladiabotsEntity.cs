@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using GARVINOR.Plugins.Vector;
-using GARVINOR.Plugins.Assets;
-using GARVINOR.Plugins.Player;
-using GARVINOR.Plugins.Serialization;
 using GARVINOR.Plugins.DeterministGame;
 
 namespace GARVINOR.Games.Gladiabots;

@@ -1,9 +1,5 @@
 using UnityEngine;
 using GARVINOR.Plugins.UI;
-using GARVINOR.Plugins.Color;
-using GARVINOR.Plugins.Internet;
-using GARVINOR.Plugins.ItemsPouch;
-using GARVINOR.Plugins.Measurement;
 using GARVINOR.Plugins.DeterministGame;
 
 namespace GARVINOR.Games.Gladiabots;

@@ -1,4 +1,3 @@
-using GARVINOR.Plugins.BGM;
 using GARVINOR.Plugins.UI;
 using UnityEngine;
 using UnityEngine.UI;

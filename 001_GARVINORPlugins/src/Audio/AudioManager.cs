@@ -12,7 +12,6 @@ namespace GARVINOR.Plugins.Audio
     using UnityEngine.Serialization;
     using GARVINOR.Plugins.Transform;
     using HeavyDutyInspector;
-    using GARVINOR.Plugins.List;
 
     public class AudioManager : AdvancedMonoBehaviour, ISerializationCallbackReceiver
     {

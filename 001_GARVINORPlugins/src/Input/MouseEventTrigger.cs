@@ -1,8 +1,8 @@
-using UnityEngine;
 using UnityEngine.Events;
 
 namespace GARVINOR.Plugins.Input
 {
+	using UnityEngine;
 	public class MouseEventTrigger:MonoBehaviour
 	{
 		[SerializeField] private UnityEvent onMouseDown;

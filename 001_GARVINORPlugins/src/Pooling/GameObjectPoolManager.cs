@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using UnityEngine;
 using System;
 
 namespace GARVINOR.Plugins.Pooling
 {
+	using UnityEngine;
 	public class GameObjectPoolManager:MonoBehaviour
 	{
 		[SerializeField] private UnityEngine.Transform recyclingTfm;

@@ -1,11 +1,11 @@
 using UnityEngine.EventSystems;
 using GARVINOR.Plugins.Audio;
 using GARVINOR.Plugins.String;
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
 	public class AdvancedButton:AdvancedUIMonoBehaviour, IPointerClickHandler
 	{
 		[SerializeField] private KeyCode shortcut;

@@ -1,11 +1,11 @@
 using GARVINOR.Plugins.Audio;
 using GARVINOR.Plugins.String;
-using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
     /// <summary>
     /// a component for <see cref="Toggle"/> with more functions
     /// </summary>

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
     /// <summary>
     /// a component for <see cref="Text"/> which will display logs received via <see cref="Debug"/>
     /// </summary>

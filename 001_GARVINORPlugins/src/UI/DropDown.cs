@@ -1,11 +1,11 @@
 using System.Runtime.InteropServices;
 using GARVINOR.Plugins.Enum;
-using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
     /// <summary>
     /// component for a dropdown without using the built in <see cref="Dropdown"/> because it doesn't render within the bounds of a parent
     /// </summary>

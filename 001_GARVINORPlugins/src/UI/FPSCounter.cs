@@ -1,8 +1,8 @@
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
     /// <summary>
     /// a component for <see cref="Text"/> which will display the current frame rate of the game
     /// </summary>

@@ -1,10 +1,10 @@
 using GARVINOR.Plugins.Vector;
 using HeavyDutyInspector;
-using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
     /// <summary>
     /// a component that allows UI drag and zoom based on user's input
     /// </summary>

@@ -1,7 +1,7 @@
-using UnityEngine;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
     public class HiddenCanvas : AdvancedUIMonoBehaviour
     {
         public static HiddenCanvas Instance;

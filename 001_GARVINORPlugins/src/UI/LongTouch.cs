@@ -5,11 +5,11 @@
  * picks the release event from the fill amount. Moving the pointer too far cancels the press by
  * emptying the fill.
  */
-using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
 	public class LongTouch : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
 		public delegate void OnShortTouchHandler();

@@ -7,7 +7,6 @@
  */
 using System.Collections.Generic;
 
-using UnityEngine;
 using UnityEngine.UI;
 using GARVINOR.Plugins.Transform;
 using GARVINOR.Plugins.Pooling;
@@ -15,6 +14,7 @@ using GARVINOR.Plugins.Vector;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
 	/// <summary>
 	/// UI list.
 	/// </summary>

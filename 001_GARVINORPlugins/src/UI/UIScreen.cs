@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 
-using UnityEngine;
 
 using GARVINOR.Plugins.Audio;
 using GARVINOR.Plugins.Analytics;
@@ -16,6 +15,7 @@ using GARVINOR.Plugins.Transform;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
 	public class UIScreen : AdvancedUIMonoBehaviour
 	{
 		[SerializeField]

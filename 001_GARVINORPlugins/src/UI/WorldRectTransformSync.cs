@@ -3,12 +3,12 @@
  * centring its anchors and pivot and adding a screen offset. The element is hidden while the model
  * is missing or its own active flag is off; the active flags of its parents are not checked.
  */
-using UnityEngine;
 
 using GARVINOR.Plugins.Transform;
 
 namespace GARVINOR.Plugins.UI
 {
+	using UnityEngine;
 	public class WorldRectTransformSync : RectTransformSync
 	{
 		// 3D asset reference point

@@ -1,0 +1,1 @@
+namespace GARVINOR.Games.Gladiabots.Host { public static class Program { public static int Main(string[] args) { return 0; } } }
