@@ -11,7 +11,8 @@ namespace GARVINOR.Games.Gladiabots
 		Weakest,
 		Strongest,
 		WeakestShield,
-		StrongestShield
+		StrongestShield,
+		None = -1
 	}
 
 	[Serializable]

@@ -84,7 +84,7 @@ namespace GARVINOR.Games.Gladiabots
 			if (SelectedNodeViewer == nodeViewer)
 				return;
 			
-			if (nodeViewer.Node.Type == AINodeType.Entry)
+			if (nodeViewer.Node.Type == AINodeType.Root)
 				return;
 
 			AssertNoNodeViewerIsSelected();

@@ -28,6 +28,9 @@ namespace GARVINOR.Games.Gladiabots
 		[SerializeField] private int adsMissionLaunchPeriod;
 		[SerializeField] private int adsMinCompleteMissionID;
 
+		/// <summary>Set by Init: a won match goes straight back to the missions instead of the game over panel.</summary>
+		public bool QuitOnVictory { get; private set; }
+
 		private Mission mission;
 		private Match match;
 		private int previousTimerMinutes = -1;
@@ -36,7 +39,7 @@ namespace GARVINOR.Games.Gladiabots
 		private int previousP2Score = -1;
 		
 
-		public void Init(Mission mission, bool canChangeAI = true, bool displayIntro = true, bool keepSameAI = false)
+		public void Init(Mission mission, bool canChangeAI = true, bool displayIntro = true, bool keepSameAI = false, bool includeTimer = true, bool quitOnVictory = false)
 		{
 			int missionLaunchCount = mission.GetLaunchCount();
 			int totalMissionLaunchCount = GladiabotsPlayerStatManager.Instance.GetStatInt("TotalMissionLaunchCount", 0);
@@ -52,6 +55,9 @@ namespace GARVINOR.Games.Gladiabots
 			}
 
 			Match match = new Match(mission, canChangeAI, keepSameAI);
+			if (!includeTimer)
+				match.Timeout = 0;
+			QuitOnVictory = quitOnVictory;
 			Init(match, mission, displayIntro);
 		}
 

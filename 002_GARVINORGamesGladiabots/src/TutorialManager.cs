@@ -462,7 +462,7 @@ namespace GARVINOR.Games.Gladiabots
 			}) ;
 			if(step.StartCallback != null)
 			{
-				step.StartCallback() ;
+				step.StartCallback.Invoke() ;
 			}
 
 			if(step.Timeout > 0f || step.TriggerButton != null)
@@ -564,7 +564,7 @@ namespace GARVINOR.Games.Gladiabots
 			}
 			if(step.EndCallback != null)
 			{
-				step.EndCallback() ;
+				step.EndCallback.Invoke() ;
 			}
 		}
 		private bool cancelNextStepWait ;

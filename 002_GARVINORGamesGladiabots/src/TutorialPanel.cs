@@ -7,7 +7,7 @@ namespace GARVINOR.Games.Gladiabots
 	public class TutorialPanel : UIPanel
 	{
 		[SerializeField] private UnityEngine.UI.Text instructionsLabel ;
-		[SerializeField] private RectTransform overlay ;
+		[SerializeField] private RectTransform instructionsOverlay ;
 		[SerializeField] private float moveSpeed ;
 		[SerializeField] private RectTransform nextStepButton ;
 		
@@ -24,7 +24,7 @@ namespace GARVINOR.Games.Gladiabots
 		public void ShowFor(string instructions, bool displayOverlay, bool showNextButton, RectTransformConfig config)
 		{
 			instructionsLabel.text = instructions.Replace("[", hightlightStr1).Replace("]", hightlightStr2) ;
-			overlay.SetVisibility(displayOverlay, true) ;
+			instructionsOverlay.SetVisibility(displayOverlay, true) ;
 			nextStepButton.SetVisibility(showNextButton, true) ;
 			
 			RectTfm.SetConfig(config) ;

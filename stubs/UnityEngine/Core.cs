@@ -64,6 +64,11 @@ namespace UnityEngine
     public class AudioClip : Object { public float length; }
     public class Font : Object { }
     public class RuntimeAnimatorController : Object { }
+    /// <summary>A data asset; the start fills it from the game's data files.</summary>
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => Activator.CreateInstance<T>();
+    }
 
     public sealed class GameObject : Object
     {

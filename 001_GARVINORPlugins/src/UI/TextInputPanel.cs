@@ -62,7 +62,7 @@ namespace GARVINOR.Plugins.UI
 			Instance = this;
 		}
 
-		public void ShowFor(string title, string placeholder, string initialInput, int minLength, int maxLength, List<string> forbidenInputs, string forbidenInputErrMsg, OKCallback okCallback, CancelCallback cancelCallback)
+		public void ShowFor(string title, string placeholder, string initialInput, int minLength, int maxLength, List<string> forbidenInputs, string forbidenInputErrMsg, OKCallback okCallback, CancelCallback cancelCallback = null)
 		{
 			this.Show();
 			this.forbidenInputs = forbidenInputs;

@@ -1,0 +1,8 @@
+using GARVINOR.Plugins.UI;
+
+namespace GARVINOR.Games.Gladiabots
+{
+	public class AINodeTargetSelectorUIList : ToggleList<AINodeTargetSelector>
+	{
+	}
+}

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+
+namespace GARVINOR.Games.Gladiabots
+{
+	/// <summary>
+	/// Binds a BlueprintModuleGroupComponent to one kind of module: switching a toggle on hands its
+	/// module to the callback, and SetModule shows a module as chosen.
+	/// </summary>
+	public abstract class BlueprintModuleGroup<T_MODULE>
+	{
+		public delegate void OnModuleSelectedHandler(T_MODULE module);
+
+		private readonly BlueprintModuleGroupComponent component;
+		private readonly IList<T_MODULE> modules;
+		private bool isSettingModule;
+
+		protected BlueprintModuleGroup(BlueprintModuleGroupComponent component, IList<T_MODULE> modules, OnModuleSelectedHandler onModuleSelected)
+		{
+			this.component = component;
+			this.modules = modules;
+
+			for (int i = 0; i < component.ModuleToggles.Length && i < modules.Count; i++)
+			{
+				T_MODULE module = modules[i];
+				component.ModuleToggles[i].onValueChanged.AddListener(isOn =>
+				{
+					if (isOn && !isSettingModule)
+						onModuleSelected(module);
+				});
+			}
+		}
+
+		public void SetModule(T_MODULE module)
+		{
+			isSettingModule = true;
+			int index = modules.IndexOf(module);
+			for (int i = 0; i < component.ModuleToggles.Length; i++)
+				component.ModuleToggles[i].isOn = i == index;
+			component.ModuleLabel.text = module.ToString();
+			isSettingModule = false;
+		}
+	}
+
+	public class ArmorBlueprintModuleGroup : BlueprintModuleGroup<ArmorModule>
+	{
+		public ArmorBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
+			: base(component, (ArmorModule[])System.Enum.GetValues(typeof(ArmorModule)), onModuleSelected) { }
+	}
+
+	public class LocomotionBlueprintModuleGroup : BlueprintModuleGroup<LocomotionModule>
+	{
+		public LocomotionBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
+			: base(component, (LocomotionModule[])System.Enum.GetValues(typeof(LocomotionModule)), onModuleSelected) { }
+	}
+
+	public class WeaponBlueprintModuleGroup : BlueprintModuleGroup<WeaponModule>
+	{
+		public WeaponBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
+			: base(component, (WeaponModule[])System.Enum.GetValues(typeof(WeaponModule)), onModuleSelected) { }
+	}
+
+	public class CapacityBlueprintModuleGroup : BlueprintModuleGroup<CapacityModule>
+	{
+		public CapacityBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
+			: base(component, (CapacityModule[])System.Enum.GetValues(typeof(CapacityModule)), onModuleSelected) { }
+	}
+
+	/// <summary>The AI slot: one toggle per AI of the player.</summary>
+	public class AIBlueprintModuleGroup : BlueprintModuleGroup<AI>
+	{
+		public AIBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
+			: base(component, GladiabotsGame.Instance.GetAIs(), onModuleSelected) { }
+	}
+}
