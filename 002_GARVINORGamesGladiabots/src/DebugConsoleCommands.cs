@@ -12,6 +12,9 @@ namespace GARVINOR.Games.Gladiabots
 	{
         public static DebugConsoleCommands Instance { get; private set; }
 
+        [SerializeField]
+        private string resetPlayerURL = "http://game-server.example/games/Gladiabots/ResetPlayer.php";
+
         static DebugConsoleCommands()
         {
             CommandHandlers.RegisterCommandHandlers(typeof(DebugConsoleCommands));
@@ -125,7 +128,7 @@ namespace GARVINOR.Games.Gladiabots
 		
 		private System.Collections.IEnumerator ResetPlayerDataCoroutine()
 		{
-			string resetURL = "http://game-server.example/games/Gladiabots/ResetPlayer.php";
+			string resetURL = resetPlayerURL;
 			WWWForm form = new WWWForm();
 			form.AddField("id", ApplicationTools.GetPlayerID());
 			WWW www = new WWW(resetURL, form);

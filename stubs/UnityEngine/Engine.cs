@@ -389,7 +389,19 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
+        static readonly List<Task> pending = new List<Task>();
         readonly Task task;
+
+        /// <summary>
+        /// A headless frame takes no real time, so while a request is in flight each frame lasts at
+        /// least as long as it would in real time: game and real time stay in step for timeouts.
+        /// </summary>
+        internal static void AwaitPending(float seconds)
+        {
+            Task[] running;
+            lock (pending) { pending.RemoveAll(t => t.IsCompleted); running = pending.ToArray(); }
+            if (running.Length > 0) Task.WaitAny(running, TimeSpan.FromSeconds(seconds));
+        }
         public string url { get; }
         public string text { get; private set; } = "";
         public string error { get; private set; }
@@ -408,6 +420,7 @@ namespace UnityEngine
                 }
                 catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }
             });
+            lock (pending) pending.Add(task);
         }
         public void Dispose() { }
     }

@@ -178,6 +178,7 @@ namespace UnityEngine
         public static void Step()
         {
             FlushPending();
+            WWW.AwaitPending(FrameStep);
             Time.Advance(FrameStep);
             FrameCount++;
             foreach (var mb in behaviours.ToList())
@@ -327,6 +328,9 @@ namespace UnityEngine
         }
 
         static bool IsEngineType(Type t) => t.Assembly == typeof(Object).Assembly;
+        static readonly HashSet<GameObject> placeholders = new HashSet<GameObject>();
+        /// <summary>A blank object made for an empty serialized reference (it stands for art or a widget).</summary>
+        public static bool IsPlaceholder(GameObject go) => placeholders.Contains(go);
 
         /// <summary>Engine component types whose empty serialized reference stands for scene art or a widget.</summary>
         static bool IsPlaceholderType(Type t) =>
@@ -353,6 +357,7 @@ namespace UnityEngine
                 else if (IsPlaceholderType(ft))
                 {
                     var child = new GameObject(f.Name);
+                    placeholders.Add(child);
                     if (ft == typeof(RectTransform) || owner.transform is RectTransform) child.AddComponent<RectTransform>();
                     child.transform.SetParent(owner.transform, false);
                     f.SetValue(target, child.GetComponent(ft) ?? child.AddComponent(ft));

@@ -1,0 +1,153 @@
+// What a scene file does in the editor: create objects, add components and set their serialized fields.
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using GARVINOR.Plugins.UI;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GARVINOR.Games.Gladiabots.Host
+{
+	public static class SceneTools
+	{
+		public static string ReadData(string file)
+		{
+			return File.ReadAllText(Path.Combine(Settings.DataFolder, file));
+		}
+
+		public static T LoadData<T>(string file)
+		{
+			return JsonConvert.DeserializeObject<T>(ReadData(file));
+		}
+
+		public static GameObject Node(string name, Transform parent = null, bool ui = false)
+		{
+			var go = new GameObject(name);
+			if (ui)
+				go.AddComponent<RectTransform>();
+			if (parent != null)
+				go.transform.SetParent(parent, false);
+			return go;
+		}
+
+		public static GameObject UI(string name, Transform parent)
+		{
+			return Node(name, parent, true);
+		}
+
+		public static T Add<T>(GameObject go) where T : Component
+		{
+			return go.AddComponent<T>();
+		}
+
+		/// <summary>Sets a serialized field, private ones and those of base classes too, as the inspector does.</summary>
+		public static T Set<T>(T target, string field, object value)
+		{
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (info == null)
+					continue;
+				if (value is IList list && info.FieldType.IsArray && !info.FieldType.IsInstanceOfType(value))
+				{
+					Array array = Array.CreateInstance(info.FieldType.GetElementType(), list.Count);
+					for (int i = 0; i < list.Count; i++)
+						array.SetValue(list[i], i);
+					value = array;
+				}
+				// A blank placeholder that the scene replaces is not part of the scene.
+				if (info.GetValue(target) is Component old && old != (value as Component) && Headless.IsPlaceholder(old.gameObject))
+					UnityEngine.Object.DestroyImmediate(old.gameObject);
+				info.SetValue(target, value);
+				return target;
+			}
+			throw new MissingFieldException(target.GetType().Name, field);
+		}
+
+		public static object Get(object target, string field)
+		{
+			for (Type type = target.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (info != null)
+					return info.GetValue(target);
+			}
+			throw new MissingFieldException(target.GetType().Name, field);
+		}
+
+		public static Text Label(Transform parent, string name, string text)
+		{
+			Text label = Add<Text>(UI(name, parent));
+			label.text = text;
+			return label;
+		}
+
+		/// <summary>A button with its label; the click calls method on target, as a persistent onClick does.</summary>
+		public static Button Button(Transform parent, string name, string label, UnityEngine.Object target = null, string method = null, object argument = null)
+		{
+			GameObject go = UI(name, parent);
+			Add<Image>(go);
+			Button button = Add<Button>(go);
+			Add<Animator>(go);
+			Add<AdvancedButton>(go);
+			Label(go.transform, "Label", label);
+			if (target != null)
+			{
+				if (argument != null)
+					button.onClick.AddPersistentListener(target, method, argument);
+				else
+					button.onClick.AddPersistentListener(target, method);
+			}
+			return button;
+		}
+
+		/// <summary>A button that shows a screen or a panel (AdvancedButton's screen and panel fields).</summary>
+		public static Button Link(Transform parent, string name, string label, UIScreen screen = null, UIPanel panel = null)
+		{
+			Button button = Button(parent, name, label);
+			AdvancedButton advancedButton = button.GetComponent<AdvancedButton>();
+			if (screen != null) Set(advancedButton, "screen", screen);
+			if (panel != null) Set(advancedButton, "panel", panel);
+			return button;
+		}
+
+		public static Toggle Toggle(Transform parent, string name, string label)
+		{
+			GameObject go = UI(name, parent);
+			Toggle toggle = Add<Toggle>(go);
+			Label(go.transform, "Label", label);
+			return toggle;
+		}
+
+		/// <summary>A prefab: an object kept inactive under the scene's prefab root, cloned by Instantiate.</summary>
+		public static GameObject Prefab(string name, Transform prefabs, bool ui = true)
+		{
+			GameObject go = Node(name, prefabs, ui);
+			return go;
+		}
+
+		/// <summary>A toggle list element prefab: a Toggle with its AdvancedToggle and a label.</summary>
+		public static T ToggleElement<T>(string name, Transform prefabs) where T : Component
+		{
+			GameObject go = Prefab(name, prefabs);
+			Add<Toggle>(go);
+			AdvancedToggle advancedToggle = Add<AdvancedToggle>(go);
+			T element = Add<T>(go);
+			Set(element, "advancedToggle", advancedToggle);
+			return element;
+		}
+
+		/// <summary>A UI list whose elements are cloned from elementPfb under its table.</summary>
+		public static T List<T>(Transform parent, string name, GameObject elementPfb, bool exclusive = true) where T : Component
+		{
+			GameObject go = UI(name, parent);
+			T list = Add<T>(go);
+			Set(list, "elementPfb", elementPfb);
+			if (exclusive)
+				Add<ToggleGroup>(((RectTransform)Get(list, "elementTableRT")).gameObject);
+			return list;
+		}
+	}
+}

@@ -1,0 +1,254 @@
+// Stand-in for the player's hands and eyes on a headless Unity: typed lines become pointer clicks and drags
+// (delivered as Unity's event system and raycasters would), inspector-style calls, waits, and a text print of
+// the shown UI. Any other line goes to the Opencoding console commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class HeadlessPlayer
+    {
+        /// <summary>Runs one typed line; returns false when it could not be done (the reason is printed).</summary>
+        public static bool Execute(string line)
+        {
+            string[] words = Split(line);
+            if (words.Length == 0) return true;
+            try
+            {
+                switch (words[0].ToLowerInvariant())
+                {
+                    case "click": return Click(Find(words[1]));
+                    case "drag":
+                        return words.Length >= 4 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                            ? Drag(Find(words[1]), new Vector2(x, float.Parse(words[3], CultureInfo.InvariantCulture)), null)
+                            : Drag(Find(words[1]), null, Find(words[2]));
+                    case "send": return Send(Find(words[1]), words[2], words.Skip(3).ToArray());
+                    case "wait": Headless.Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return true;
+                    case "screen": Console.Write(Screen()); return true;
+                    default: return Opencoding.CommandHandlerSystem.CommandHandlers.Execute(line);
+                }
+            }
+            catch (PlayerLineException e) { Console.WriteLine(e.Message); return false; }
+            catch (IndexOutOfRangeException) { Console.WriteLine("Missing argument: " + line); return false; }
+            catch (FormatException) { Console.WriteLine("Not a number: " + line); return false; }
+        }
+
+        class PlayerLineException : Exception { public PlayerLineException(string m) : base(m) { } }
+
+        static string[] Split(string line)
+        {
+            var words = new List<string>();
+            var current = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char c in line.Trim())
+            {
+                if (c == '"') { quoted = !quoted; any = true; continue; }
+                if (char.IsWhiteSpace(c) && !quoted) { if (any) words.Add(current.ToString()); current.Clear(); any = false; continue; }
+                current.Append(c); any = true;
+            }
+            if (any) words.Add(current.ToString());
+            return words.ToArray();
+        }
+
+        static GameObject Find(string path)
+        {
+            GameObject go = Headless.FindByPath(path);
+            if (go == null) throw new PlayerLineException("No object at " + path);
+            return go;
+        }
+
+        /// <summary>Active and not in a hidden (transparent) canvas group.</summary>
+        public static bool IsShown(GameObject go)
+        {
+            if (!go.activeInHierarchy) return false;
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                var group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.alpha <= 0f) return false;
+            }
+            return true;
+        }
+
+        static bool BlocksRaycasts(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                var group = t.GetComponent<CanvasGroup>();
+                if (group != null && !group.blocksRaycasts) return false;
+            }
+            return true;
+        }
+
+        static bool IsUI(GameObject go) => go.GetComponentInParent<Canvas>() != null;
+
+        public static Vector2 ScreenPosition(GameObject go)
+        {
+            if (IsUI(go)) return new Vector2(go.transform.position.x, go.transform.position.y);
+            Camera cam = Camera.main;
+            return cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+        }
+
+        /// <summary>The first object up the hierarchy with an active component handling T, as ExecuteEvents finds it.</summary>
+        static GameObject Handler<T>(GameObject go)
+        {
+            for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
+                if (Handlers<T>(t.gameObject).Any()) return t.gameObject;
+            return null;
+        }
+        static IEnumerable<T> Handlers<T>(GameObject go) =>
+            go.GetComponents<Component>().Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToList();
+
+        static void Run<T>(GameObject go, Action<T> call)
+        {
+            if (go == null) return;
+            foreach (T handler in Handlers<T>(go))
+            {
+                try { call(handler); }
+                catch (Exception e) { Headless.LogException(e); }
+            }
+        }
+
+        static PointerEventData NewPointer(GameObject over, Vector2 position) => new PointerEventData(EventSystem.current)
+        {
+            button = PointerEventData.InputButton.Left, position = position, pressPosition = position, pointerEnter = over,
+            clickTime = Time.unscaledTime, pointerId = -1,
+        };
+
+        static void Over(GameObject go, Vector2 position)
+        {
+            Input.mousePosition = new Vector3(position.x, position.y, 0);
+            if (EventSystem.current != null) EventSystem.current.PointerOverObject = go != null && IsUI(go) ? go : null;
+        }
+
+        static bool Click(GameObject go)
+        {
+            if (!IsShown(go) || !BlocksRaycasts(go)) throw new PlayerLineException("Not shown: " + Headless.PathOf(go));
+            Vector2 position = ScreenPosition(go);
+            Over(go, position);
+            Input.SetMouseButton(0, true);
+            var data = NewPointer(go, position);
+            if (IsUI(go))
+            {
+                GameObject press = Handler<IPointerDownHandler>(go);
+                Run<IPointerDownHandler>(press, h => h.OnPointerDown(data));
+                press = press ?? Handler<IPointerClickHandler>(go);
+                data.pointerPress = data.rawPointerPress = press;
+                Headless.Step();
+                Input.SetMouseButton(0, false);
+                Run<IPointerUpHandler>(press, h => h.OnPointerUp(data));
+                if (press != null && press == Handler<IPointerClickHandler>(go))
+                    Run<IPointerClickHandler>(press, h => h.OnPointerClick(data));
+            }
+            else
+            {
+                Collider collider = go.GetComponentInChildren<Collider>();
+                if (collider == null || !collider.enabled) throw new PlayerLineException("Nothing to click on " + Headless.PathOf(go));
+                CallMouse(collider.gameObject, "OnMouseDown");
+                Headless.Step();
+                Input.SetMouseButton(0, false);
+                CallMouse(collider.gameObject, "OnMouseUp");
+                CallMouse(collider.gameObject, "OnMouseUpAsButton");
+            }
+            Headless.Step();
+            Over(null, position);
+            return true;
+        }
+
+        static void CallMouse(GameObject go, string message)
+        {
+            foreach (var mb in go.GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled)) Headless.CallMessage(mb, message);
+        }
+
+        static bool Drag(GameObject go, Vector2? to, GameObject target)
+        {
+            if (!IsShown(go) || !BlocksRaycasts(go)) throw new PlayerLineException("Not shown: " + Headless.PathOf(go));
+            Vector2 from = ScreenPosition(go);
+            Vector2 end = to ?? ScreenPosition(target);
+            Over(go, from);
+            Input.SetMouseButton(0, true);
+            var data = NewPointer(go, from);
+            GameObject press = Handler<IPointerDownHandler>(go);
+            Run<IPointerDownHandler>(press, h => h.OnPointerDown(data));
+            data.pointerPress = press ?? Handler<IPointerClickHandler>(go);
+            GameObject dragged = Handler<IDragHandler>(go) ?? Handler<IBeginDragHandler>(go);
+            data.pointerDrag = dragged;
+            Headless.Step();
+            data.dragging = true;
+            data.eligibleForClick = false;
+            Run<IBeginDragHandler>(dragged, h => h.OnBeginDrag(data));
+            const int steps = 5;
+            for (int i = 1; i <= steps; i++)
+            {
+                Vector2 p = Vector2.Lerp(from, end, (float)i / steps);
+                data.delta = p - data.position;
+                data.position = p;
+                Over(i == steps ? target : go, p);
+                data.pointerEnter = i == steps ? target : go;
+                Run<IDragHandler>(dragged, h => h.OnDrag(data));
+                Headless.Step();
+            }
+            Input.SetMouseButton(0, false);
+            if (target != null) Run<IDropHandler>(Handler<IDropHandler>(target), h => h.OnDrop(data));
+            Run<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
+            Run<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
+            Headless.Step();
+            Over(null, end);
+            return true;
+        }
+
+        /// <summary>Calls that method, or sets that field or property, on the object's component that has it.</summary>
+        static bool Send(GameObject go, string member, string[] args)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                for (Type t = c.GetType(); t != null; t = t.BaseType)
+                {
+                    MethodInfo m = t.GetMethods(flags | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == member && x.GetParameters().Length == args.Length && !x.IsGenericMethod);
+                    if (m != null)
+                    {
+                        object[] values = m.GetParameters().Select((p, i) => Events.UnityEventBase.ConvertArg(args[i], p.ParameterType)).ToArray();
+                        object result;
+                        try { result = m.Invoke(c, values); }
+                        catch (TargetInvocationException e) { Headless.LogException(e.InnerException); return false; }
+                        if (m.ReturnType != typeof(void)) Console.WriteLine(result);
+                        Headless.Step();
+                        return true;
+                    }
+                    if (args.Length == 1)
+                    {
+                        FieldInfo f = t.GetField(member, flags | BindingFlags.DeclaredOnly);
+                        PropertyInfo p = t.GetProperty(member, flags | BindingFlags.DeclaredOnly);
+                        if (f != null) { f.SetValue(c, Events.UnityEventBase.ConvertArg(args[0], f.FieldType)); Headless.Step(); return true; }
+                        if (p != null && p.CanWrite) { p.SetValue(c, Events.UnityEventBase.ConvertArg(args[0], p.PropertyType)); Headless.Step(); return true; }
+                    }
+                }
+            }
+            throw new PlayerLineException("No " + member + " with " + args.Length + " argument(s) on " + Headless.PathOf(go));
+        }
+
+        /// <summary>The shown UI: each text with its path, each button and toggle with its state.</summary>
+        public static string Screen()
+        {
+            var text = new StringBuilder();
+            foreach (GameObject go in Headless.AllObjects())
+            {
+                if (!IsUI(go) || !IsShown(go)) continue;
+                string path = Headless.PathOf(go);
+                Text label = go.GetComponent<Text>();
+                if (label != null && label.enabled && label.text != "") text.AppendLine(path + ": " + label.text.Replace("\n", " / "));
+                Button button = go.GetComponent<Button>();
+                if (button != null) text.AppendLine("[button] " + path + (button.IsInteractable() ? "" : " (disabled)"));
+                Toggle toggle = go.GetComponent<Toggle>();
+                if (toggle != null) text.AppendLine("[toggle] " + path + (toggle.isOn ? " on" : " off") + (toggle.IsInteractable() ? "" : " (disabled)"));
+            }
+            return text.ToString();
+        }
+    }
+}
