@@ -189,6 +189,10 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(botViewer, "modelMoveSpeedFactor", 1f);
 			Set(botViewer, "targetLineOffset", Vector3.up);
 			Set(botViewer, "hitBodyRecoverySpeed", 5f);
+			Transform botModel = (Transform)Get(botViewer, "modelTfm");
+			Set(botViewer, "bodyTfm", Node("Body", botModel).transform);
+			Set(botViewer, "shieldTfm", Node("Shield", botModel).transform);
+			Set(botViewer, "shieldImpactTfm", Node("ShieldImpact", botModel).transform);
 			var viewerPfbs = new Dictionary<string, GameObject>
 			{
 				{ "Bot", botViewer.gameObject },

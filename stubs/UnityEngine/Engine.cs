@@ -54,7 +54,11 @@ namespace UnityEngine
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
-        public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace + "\n");
+        public static void LogException(Exception e)
+        {
+            string where = (e.StackTrace ?? "").Split('\n')[0].Trim();
+            Write(LogType.Exception, e.GetType().Name + ": " + e.Message + (where == "" ? "" : " (" + where + ")"), e.StackTrace + "\n");
+        }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
