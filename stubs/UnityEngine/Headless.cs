@@ -79,11 +79,30 @@ namespace UnityEngine
             foreach (var root in roots.ToList())
             {
                 if (root.name != parts[0]) continue;
-                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+                Transform t = Walk(root.transform, parts, 1);
                 if (t != null) return t.gameObject;
             }
-            var named = AllObjects().Where(g => g.activeInHierarchy && (g.name == path || PathOf(g).EndsWith("/" + path))).ToList();
-            return named.Count >= 1 ? named[0] : null;
+            // Otherwise the path may start at any active object: "Canvas/Menu/Play", "Menu/Play" or "Play".
+            foreach (var go in AllObjects().Where(g => g.activeInHierarchy && g.name == parts[0]).ToList())
+            {
+                Transform t = Walk(go.transform, parts, 1);
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        /// <summary>Follows child names; a segment "#n" is the n-th child ("#-1" the last).</summary>
+        static Transform Walk(Transform t, string[] parts, int from)
+        {
+            for (int i = from; i < parts.Length && t != null; i++)
+            {
+                string part = parts[i];
+                if (part.Length > 1 && part[0] == '#' && int.TryParse(part.Substring(1), out int index))
+                    t = index < 0 ? (t.childCount + index >= 0 ? t.GetChild(t.childCount + index) : null) : (index < t.childCount ? t.GetChild(index) : null);
+                else
+                    t = t.children.FirstOrDefault(c => c.name == part);
+            }
+            return t;
         }
         public static string PathOf(GameObject go) => go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 
