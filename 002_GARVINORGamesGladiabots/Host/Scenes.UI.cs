@@ -293,6 +293,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			AINodeTargetFilterCategoryUIListElement category = Add<AINodeTargetFilterCategoryUIListElement>(categoryPfb);
 			AINodeTargetFilterUIList filterList = List<AINodeTargetFilterUIList>(categoryPfb.transform, "FilterList", filterElementPfb, false);
 			Set(category, "filterList", filterList);
+			Set(filterList, "hideOnStart", true);
 			Set(category, "toggleGroup", Add<ToggleGroup>(categoryPfb));
 			((ToggleGroup)Get(category, "toggleGroup")).allowSwitchOff = true;
 			Set(category, "heightOverhead", 30f);

@@ -243,6 +243,8 @@ namespace UnityEngine
                 string path = Headless.PathOf(go);
                 Text label = go.GetComponent<Text>();
                 if (label != null && label.enabled && label.text != "") text.AppendLine(path + ": " + label.text.Replace("\n", " / "));
+                Image image = go.GetComponent<Image>();
+                if (image != null && image.enabled && image.sprite != null) text.AppendLine("[image] " + path + ": " + image.sprite.name);
                 Button button = go.GetComponent<Button>();
                 if (button != null) text.AppendLine("[button] " + path + (button.IsInteractable() ? "" : " (disabled)"));
                 Toggle toggle = go.GetComponent<Toggle>();
