@@ -245,6 +245,9 @@ namespace UnityEngine
                 if (label != null && label.enabled && label.text != "") text.AppendLine(path + ": " + label.text.Replace("\n", " / "));
                 Image image = go.GetComponent<Image>();
                 if (image != null && image.enabled && image.sprite != null) text.AppendLine("[image] " + path + ": " + image.sprite.name);
+                Animator animator = go.GetComponent<Animator>();
+                var states = animator == null ? new List<string>() : animator.Parameters.Where(p => p.Value is bool b && b).Select(p => p.Key).ToList();
+                if (states.Count > 0) text.AppendLine("[state] " + path + ": " + string.Join(", ", states));
                 Button button = go.GetComponent<Button>();
                 if (button != null) text.AppendLine("[button] " + path + (button.IsInteractable() ? "" : " (disabled)"));
                 Toggle toggle = go.GetComponent<Toggle>();
