@@ -1,0 +1,90 @@
+using System.Linq;
+using GARVINOR.Games.Gladiabots;
+using GARVINOR.Plugins.Vector;
+using UnityEngine;
+using Xunit;
+
+namespace Gladiabots.Tests
+{
+	public class BlueprintAndTutorialTests
+	{
+		private const string Screen = "Canvas/BlueprintsScreen/";
+
+		[Fact]
+		public void BlueprintsLoadChangeAndSaveTheirModules()
+		{
+			using var game = new Game();
+			game.Do("Debug", "click TutorialButton", "click TutorialMissionsScreen/BackButton", "click BlueprintsButton");
+			Assert.Contains("BlueprintList/elementTableRT/Tank/label: Tank", game.Screen);
+			game.Do("click BlueprintList/elementTableRT/Tank");
+			Assert.Equal("Tank", game.Text(Screen + "Name"));
+			Assert.Contains("[toggle] " + Screen + "LocomotionModules/Biped on", game.Screen);
+			Assert.Equal("Biped", game.Text(Screen + "LocomotionModules/moduleLabel"));
+			// Biped 2 + Railgun 0 + Carapace 5 armor; mobility 2 + 0 - 1.
+			Assert.Equal("7", game.Text(Screen + "ArmorStat/valueLabel"));
+			Assert.Equal("1", game.Text(Screen + "MobilityStat/valueLabel"));
+			Transform model = Headless.FindByPath(Screen + "BotPreview").transform.GetChild(0);
+			Assert.Equal("Biped", model.name);
+			Assert.Equal("Railgun", model.Find("WeaponSlot").GetChild(0).name);
+			Assert.True(model.Find("CarapaceArmor").gameObject.activeSelf);
+			Assert.False(model.Find("LightWeightArmor").gameObject.activeSelf);
+
+			game.Do("click ArmorModules/LightWeight");
+			Assert.Equal(ArmorModule.LightWeight, PlayerBlueprintStorageManager.Instance.GetObject("Tank").armorModule);
+			Assert.Contains("\"armorModule\":0", PlayerPrefs.GetString("PlayerBlueprints_v1"));
+			Assert.Equal("3", game.Text(Screen + "ArmorStat/valueLabel"));
+
+			game.Do("click NextBlueprintButton");
+			Assert.Equal("Tank", game.Text(Screen + "Name"));
+			game.Do("click PreviousBlueprintButton", "click PreviousBlueprintButton");
+			Assert.Equal("Scout", game.Text(Screen + "Name"));
+
+			game.Do("click AddBlueprintButton", "send TextInputPanel/Input text Tank");
+			Assert.Equal("Name already used!", game.Text("Canvas/TextInputPanel/invalidInputLabel"));
+			game.Do("send TextInputPanel/Input text Sniper", "click TextInputPanel/OKButton");
+			Assert.Contains("BlueprintList/elementTableRT/Sniper/label: Sniper", game.Screen);
+			Assert.Equal(3, PlayerBlueprintStorageManager.Instance.GetObjects().Count);
+		}
+
+		[Fact]
+		public void ATutorialMissionRunsItsStepsUntilTheEnd()
+		{
+			using var game = new Game();
+			game.Do("click TutorialButton", "click \"First steps\"");
+			Assert.StartsWith("Your bot follows its <color=#ffcc00>AI</color>", game.Text("Canvas/TutorialPanel/instructionsLabel"));
+			Assert.False(game.Shown("Canvas/TutorialPanel/NextButton"));
+			Assert.False(Headless.FindByPath("Bot_P1#1").GetComponent<Collider>().enabled);
+			Assert.True(game.Shown("Canvas/UIHighlighter1"));
+
+			// The trigger button moves on; the next step waits for the bot to have the ball.
+			game.Do("click PlayButton");
+			Assert.Equal("Watch your bot take the <color=#ffcc00>ball</color>.", game.Text("Canvas/TutorialPanel/instructionsLabel"));
+			game.Do("wait 3");
+			Assert.StartsWith("Now it brings the ball", game.Text("Canvas/TutorialPanel/instructionsLabel"));
+			Assert.False(game.Shown("Canvas/GameScreen/EditAIButton"));
+			Assert.True(Headless.FindByPath("Bot_P1#1").GetComponent<Collider>().enabled);
+
+			game.Do("wait 18");
+			Assert.Equal("Well done! Press <color=#ffcc00>NEXT</color> to go on.", game.Text("Canvas/TutorialPanel/instructionsLabel"));
+			Assert.True(game.Shown("Canvas/GameScreen/EditAIButton"));
+			game.Do("click TutorialPanel/NextButton");
+			Assert.False(TutorialManager.Instance.IsRunning());
+			Assert.False(game.Shown("Canvas/TutorialPanel"));
+		}
+
+		[Fact]
+		public void TutorialStepsWaitForASelectedBotAndTheirCallbacksRun()
+		{
+			using var game = new Game();
+			GladiabotsPlayerStatManager.Instance.SetStat(TutorialMissionStorageManager.Instance.GetObjects()[0].GetVictoryCountStatKey(), 1);
+			game.Do("click TutorialButton", "click \"First fight\"", "wait 0.5");
+			Assert.Equal("Select", TutorialManager.Instance.GetCurrentStep().Name);
+			Assert.True(game.Shown("Canvas/WorldHighlighter1"));
+			game.Do("click Bot_P1#1");
+			Assert.Equal("Debugger", TutorialManager.Instance.GetCurrentStep().Name);
+			game.Do("wait 0.2");
+			Assert.Equal("Attack Closest Enemy", game.Text("AIDebugger/Nodes/AINodeViewer_1/Tooltip/Label"));
+			Assert.True(game.Shown("AIDebugger/Nodes/AINodeViewer_1/Tooltip"));
+		}
+	}
+}
