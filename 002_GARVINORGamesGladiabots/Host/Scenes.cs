@@ -167,8 +167,8 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(cameraController, "raycastCollider", ground);
 			Set(cameraController, "canDrag", true);
 			Set(cameraController, "canZoom", true);
-			Set(cameraController, "minCamDist", 10f);
-			Set(cameraController, "maxCamDist", 40f);
+			Set(cameraController, "minCamDist", -40f);
+			Set(cameraController, "maxCamDist", -10f);
 			Set(cameraController, "perspectiveCamZoomSpeed", 5f);
 
 			GameObject gameViewer = Node("GameViewer", arena.transform);

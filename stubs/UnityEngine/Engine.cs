@@ -72,7 +72,8 @@ namespace UnityEngine
         internal static void RaiseLog(string m, string s, LogType t) => logMessageReceived?.Invoke(m, s, t);
         public static bool isPlaying = true;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
+        /// <summary>A desktop player; a test may set it to try the touch paths.</summary>
+        public static bool isMobilePlatform { get; set; }
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate = -1;
         public static string version = "1.0";

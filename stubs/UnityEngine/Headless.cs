@@ -36,7 +36,7 @@ namespace UnityEngine
             foreach (var go in roots.ToList()) DestroyNow(go);
             roots.Clear(); behaviours.Clear(); pendingAwake.Clear(); destroyQueue.Clear(); sceneBuilders.Clear();
             buildDepth = 0; pendingScene = null; pendingSceneOperation = null; activeScene = "";
-            QuitRequested = false; FrameCount = 0; Exceptions.Clear();
+            QuitRequested = false; FrameCount = 0; Exceptions.Clear(); Application.isMobilePlatform = false;
             Time.Reset(); Input.Reset(); PlayerPrefs.Reload();
             EventSystems.EventSystem.current = null;
         }
