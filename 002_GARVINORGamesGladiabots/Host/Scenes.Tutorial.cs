@@ -31,17 +31,17 @@ namespace GARVINOR.Games.Gladiabots.Host
 
 			GameObject nodeDrag = UI("NodeDragHint", canvas);
 			Add<Animator>(nodeDrag);
-			Set(tutorial, "nodeDrag", Add<UIRectTransformSync>(nodeDrag));
+			Set(tutorial, "nodeDrag", Synced(Add<UIRectTransformSync>(nodeDrag)));
 			var uiHighlighters = new List<UITutorialHighlighter>();
 			var worldHighlighters = new List<WorldTutorialHighlighter>();
 			for (int i = 1; i <= 3; i++)
 			{
 				GameObject ui = UI("UIHighlighter" + i, canvas);
 				Add<Animator>(ui);
-				uiHighlighters.Add(Add<UITutorialHighlighter>(ui));
+				uiHighlighters.Add(Synced(Add<UITutorialHighlighter>(ui)));
 				GameObject world = UI("WorldHighlighter" + i, canvas);
 				Add<Animator>(world);
-				worldHighlighters.Add(Add<WorldTutorialHighlighter>(world));
+				worldHighlighters.Add(Synced(Add<WorldTutorialHighlighter>(world)));
 			}
 			Set(tutorial, "uiHightlighters", uiHighlighters.ToArray());
 			Set(tutorial, "worldHightlighters", worldHighlighters.ToArray());
@@ -55,6 +55,14 @@ namespace GARVINOR.Games.Gladiabots.Host
 				missionTutorials.Add(new MissionTutorial { MissionID = (int)missionData["MissionID"], Steps = steps.ToArray() });
 			}
 			Set(tutorial, "missionTutorials", missionTutorials.ToArray());
+		}
+
+		/// <summary>No model yet, and the highlighter moves itself (its synched element left empty).</summary>
+		private static T Synced<T>(T sync) where T : RectTransformSync
+		{
+			Set(sync, "synchedRectTfm", null);
+			Set(sync, sync is WorldRectTransformSync ? "modelTfm" : "modelRectTfm", null);
+			return sync;
 		}
 
 		private static TutorialStep ReadStep(JObject data, TutorialManager tutorial)

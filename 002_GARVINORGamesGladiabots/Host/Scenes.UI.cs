@@ -228,6 +228,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(viewer, "childPositionOffset", new Vector2(0, -100));
 			Set(viewer, "doubleClickTimeout", 0.3f);
 			GUIController drag = Add<GUIController>(UI("DragZone", go.transform));
+			Set(drag, "dragTargetRectTfm", null);
 			Set(drag, "validDragButtons", new[] { UnityEngine.EventSystems.PointerEventData.InputButton.Left });
 			Set(drag, "canZoom", false);
 			Set(viewer, "dragController", drag);

@@ -151,49 +151,46 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2
     }
 
-    /// <summary>Input state, set by the player's typed lines (or a test) and read by the game.</summary>
+    /// <summary>
+    /// Input state, set by the player's typed lines (or a test) and read by the game. A press, a release
+    /// or an axis value set between frames is seen during the next frame only, as Unity's are.
+    /// </summary>
     public static class Input
     {
         public static Vector3 mousePosition;
-        public static Vector2 mouseScrollDelta;
+        public static Vector2 mouseScrollDelta => new Vector2(0, GetAxis("Mouse ScrollWheel"));
         public static bool multiTouchEnabled = true;
         public static bool mousePresent = true;
         public static readonly List<Touch> touchList = new List<Touch>();
-        static readonly HashSet<int> buttons = new HashSet<int>(), buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>();
-        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static int stateFrame = -1;
+        static readonly HashSet<int> buttons = new HashSet<int>();
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly Dictionary<object, int> downFrames = new Dictionary<object, int>(), upFrames = new Dictionary<object, int>();
+        static readonly Dictionary<string, KeyValuePair<int, float>> axes = new Dictionary<string, KeyValuePair<int, float>>();
+
+        static int NextFrame => Time.frameCount + 1;
+        static bool At(Dictionary<object, int> frames, object key) => frames.TryGetValue(key, out int frame) && frame == Time.frameCount;
 
         public static int touchCount => touchList.Count;
         public static Touch GetTouch(int i) => touchList[i];
         public static Touch[] touches => touchList.ToArray();
         public static bool GetMouseButton(int b) => buttons.Contains(b);
-        public static bool GetMouseButtonDown(int b) { Expire(); return buttonsDown.Contains(b); }
-        public static bool GetMouseButtonUp(int b) { Expire(); return buttonsUp.Contains(b); }
+        public static bool GetMouseButtonDown(int b) => At(downFrames, b);
+        public static bool GetMouseButtonUp(int b) => At(upFrames, b);
         public static bool GetKey(KeyCode k) => keys.Contains(k);
-        public static bool GetKeyDown(KeyCode k) { Expire(); return keysDown.Contains(k); }
-        public static bool GetKeyUp(KeyCode k) { Expire(); return keysUp.Contains(k); }
-        public static float GetAxis(string name) { Expire(); return axes.TryGetValue(name, out float v) ? v : 0f; }
-        public static bool anyKeyDown { get { Expire(); return keysDown.Count > 0 || buttonsDown.Count > 0; } }
+        public static bool GetKeyDown(KeyCode k) => At(downFrames, k);
+        public static bool GetKeyUp(KeyCode k) => At(upFrames, k);
+        public static float GetAxis(string name) => axes.TryGetValue(name, out var v) && v.Key == Time.frameCount ? v.Value : 0f;
 
-        // Down/up events and axes last for the frame after the one in which they were set.
-        static void Expire()
-        {
-            if (stateFrame >= 0 && Time.frameCount > stateFrame) { buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear(); keysUp.Clear(); axes.Clear(); mouseScrollDelta = Vector2.zero; stateFrame = -1; }
-        }
-        static void Mark() { Expire(); stateFrame = Time.frameCount + 1; }
         public static void SetMouseButton(int b, bool down)
         {
-            Mark();
-            if (down) { buttons.Add(b); buttonsDown.Add(b); } else { buttons.Remove(b); buttonsUp.Add(b); }
+            if (down) { buttons.Add(b); downFrames[b] = NextFrame; } else { buttons.Remove(b); upFrames[b] = NextFrame; }
         }
         public static void SetKey(KeyCode k, bool down)
         {
-            Mark();
-            if (down) { keys.Add(k); keysDown.Add(k); } else { keys.Remove(k); keysUp.Add(k); }
+            if (down) { keys.Add(k); downFrames[k] = NextFrame; } else { keys.Remove(k); upFrames[k] = NextFrame; }
         }
-        public static void SetAxis(string name, float value) { Mark(); axes[name] = value; if (name == "Mouse ScrollWheel") mouseScrollDelta = new Vector2(0, value); }
-        internal static void Reset() { buttons.Clear(); keys.Clear(); touchList.Clear(); mousePosition = Vector3.zero; stateFrame = Time.frameCount; Expire(); }
+        public static void SetAxis(string name, float value) => axes[name] = new KeyValuePair<int, float>(NextFrame, value);
+        internal static void Reset() { buttons.Clear(); keys.Clear(); touchList.Clear(); downFrames.Clear(); upFrames.Clear(); axes.Clear(); mousePosition = Vector3.zero; }
     }
 
     public struct LayerMask
