@@ -41,6 +41,7 @@ namespace Gladiabots.Tests
 
 			GameObject bot = new GameObject("Bot");
 			BotSFXTrigger trigger = bot.AddComponent<BotSFXTrigger>();
+			foreach (string leg in new[] { "legUp1", "legUp2" }) ((AudioSource)Get(trigger, leg)).clip = new AudioClip { length = 1f };
 			bot.SendMessage("PlayLegUp2");
 			Assert.True(((AudioSource)Get(trigger, "legUp2")).isPlaying);
 			Assert.False(((AudioSource)Get(trigger, "legUp1")).isPlaying);
