@@ -94,6 +94,24 @@ namespace Gladiabots.Tests
 		}
 
 		[Fact]
+		public void AReplayHasNoTimerAndAVictoryGoesBackToTheMissions()
+		{
+			using var game = new Game();
+			CPUAIStorageManager.Instance.GetObject("Game").Nodes.RemoveAll(n => n.Type != AINodeType.Root);
+			game.Do("UnlockMissions", "click TutorialButton", "click TutorialMissionsScreen/BackButton", "click OfflineMissionsButton", "click Duel", "click PlayButton", "wait 40");
+			Assert.Equal("VICTORY", game.Text("Canvas/GameOverPanel/titleLabel"));
+			Assert.True(game.Shown("Canvas/GameOverPanel/ReplayButton"));
+
+			game.Do("click ReplayButton");
+			Assert.Equal(0, GladiabotsGame.Instance.Match.Timeout);
+			Assert.False(game.Shown("Canvas/GameScreen/Timer"));
+			game.Do("click PlayButton", "wait 40");
+			Assert.True(GladiabotsGame.Instance.IsGameOver);
+			Assert.False(game.Shown("Canvas/GameOverPanel"));
+			Assert.True(game.Shown("Canvas/OfflineMissionsScreen"));
+		}
+
+		[Fact]
 		public void TimeControlsAndRestartChangeTheRunningMatch()
 		{
 			using var game = new Game();
