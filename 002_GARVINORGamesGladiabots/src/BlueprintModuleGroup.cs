@@ -14,6 +14,12 @@ namespace GARVINOR.Games.Gladiabots
 		private readonly IList<T_MODULE> modules;
 		private bool isSettingModule;
 
+		/// <summary>A module enum: one toggle per value, in order.</summary>
+		protected BlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
+			: this(component, (T_MODULE[])System.Enum.GetValues(typeof(T_MODULE)), onModuleSelected)
+		{
+		}
+
 		protected BlueprintModuleGroup(BlueprintModuleGroupComponent component, IList<T_MODULE> modules, OnModuleSelectedHandler onModuleSelected)
 		{
 			this.component = component;
@@ -44,25 +50,25 @@ namespace GARVINOR.Games.Gladiabots
 	public class ArmorBlueprintModuleGroup : BlueprintModuleGroup<ArmorModule>
 	{
 		public ArmorBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
-			: base(component, (ArmorModule[])System.Enum.GetValues(typeof(ArmorModule)), onModuleSelected) { }
+			: base(component, onModuleSelected) { }
 	}
 
 	public class LocomotionBlueprintModuleGroup : BlueprintModuleGroup<LocomotionModule>
 	{
 		public LocomotionBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
-			: base(component, (LocomotionModule[])System.Enum.GetValues(typeof(LocomotionModule)), onModuleSelected) { }
+			: base(component, onModuleSelected) { }
 	}
 
 	public class WeaponBlueprintModuleGroup : BlueprintModuleGroup<WeaponModule>
 	{
 		public WeaponBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
-			: base(component, (WeaponModule[])System.Enum.GetValues(typeof(WeaponModule)), onModuleSelected) { }
+			: base(component, onModuleSelected) { }
 	}
 
 	public class CapacityBlueprintModuleGroup : BlueprintModuleGroup<CapacityModule>
 	{
 		public CapacityBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
-			: base(component, (CapacityModule[])System.Enum.GetValues(typeof(CapacityModule)), onModuleSelected) { }
+			: base(component, onModuleSelected) { }
 	}
 
 	/// <summary>The AI slot: one toggle per AI of the player.</summary>

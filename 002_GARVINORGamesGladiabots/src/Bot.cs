@@ -374,28 +374,28 @@ namespace GARVINOR.Games.Gladiabots
 			return holds != node.NegativeCondition;
 		}
 
+		/// <summary>Each condition but Exists checks its target as the filter of the same meaning does.</summary>
+		private static readonly Dictionary<AINodeCondition, AINodeTargetFilter> conditionFilters = new Dictionary<AINodeCondition, AINodeTargetFilter>
+		{
+			{ AINodeCondition.IsAtShortRange, AINodeTargetFilter.ShortRange },
+			{ AINodeCondition.IsAtMediumRange, AINodeTargetFilter.MediumRange },
+			{ AINodeCondition.IsAtLongRange, AINodeTargetFilter.LongRange },
+			{ AINodeCondition.IsOutOfRange, AINodeTargetFilter.OutOfRange },
+			{ AINodeCondition.HasBall, AINodeTargetFilter.WithBall },
+			{ AINodeCondition.Health0To25Percents, AINodeTargetFilter.Health0To25Percents },
+			{ AINodeCondition.Health25To50Percents, AINodeTargetFilter.Health25To50Percents },
+			{ AINodeCondition.Health50To75Percents, AINodeTargetFilter.Health50To75Percents },
+			{ AINodeCondition.Health75To100Percents, AINodeTargetFilter.Health75To100Percents },
+			{ AINodeCondition.Shield0To25Percents, AINodeTargetFilter.Shield0To25Percents },
+			{ AINodeCondition.Shield25To50Percents, AINodeTargetFilter.Shield25To50Percents },
+			{ AINodeCondition.Shield50To75Percents, AINodeTargetFilter.Shield50To75Percents },
+			{ AINodeCondition.Shield75To100Percents, AINodeTargetFilter.Shield75To100Percents },
+			{ AINodeCondition.IsOnHotspot, AINodeTargetFilter.OnHotspot },
+		};
+
 		private bool Check(AINodeCondition condition, Entity target)
 		{
-			Bot bot = target as Bot;
-			switch (condition)
-			{
-				case AINodeCondition.IsAtShortRange: return GetRangeBand(target) == AINodeTargetFilter.ShortRange;
-				case AINodeCondition.IsAtMediumRange: return GetRangeBand(target) == AINodeTargetFilter.MediumRange;
-				case AINodeCondition.IsAtLongRange: return GetRangeBand(target) == AINodeTargetFilter.LongRange;
-				case AINodeCondition.IsOutOfRange: return GetRangeBand(target) == AINodeTargetFilter.OutOfRange;
-				case AINodeCondition.HasBall: return bot != null && bot.HasBall();
-				case AINodeCondition.Health0To25Percents: return bot != null && GetQuarter(bot.Health, bot.Config.MaxHealth) == 0;
-				case AINodeCondition.Health25To50Percents: return bot != null && GetQuarter(bot.Health, bot.Config.MaxHealth) == 1;
-				case AINodeCondition.Health50To75Percents: return bot != null && GetQuarter(bot.Health, bot.Config.MaxHealth) == 2;
-				case AINodeCondition.Health75To100Percents: return bot != null && GetQuarter(bot.Health, bot.Config.MaxHealth) == 3;
-				case AINodeCondition.Shield0To25Percents: return bot != null && GetQuarter(bot.Shield, bot.Config.ShieldArmor) == 0;
-				case AINodeCondition.Shield25To50Percents: return bot != null && GetQuarter(bot.Shield, bot.Config.ShieldArmor) == 1;
-				case AINodeCondition.Shield50To75Percents: return bot != null && GetQuarter(bot.Shield, bot.Config.ShieldArmor) == 2;
-				case AINodeCondition.Shield75To100Percents: return bot != null && GetQuarter(bot.Shield, bot.Config.ShieldArmor) == 3;
-				case AINodeCondition.IsOnHotspot: return IsOnHotspot(target);
-				case AINodeCondition.Exists: return true;
-			}
-			return false;
+			return condition == AINodeCondition.Exists || PassesFilter(target, conditionFilters[condition]);
 		}
 
 		#endregion

@@ -80,34 +80,37 @@ namespace GARVINOR.Games.Gladiabots
 			PlayerBlueprintStorageManager.Instance.SaveObjects();
 		}
 
+		/// <summary>The sprite of the config entry that matches, or null (no icon).</summary>
+		private static Sprite FindSprite<T>(T[] configs, System.Func<T, bool> matches, System.Func<T, Sprite> sprite)
+		{
+			foreach (T config in configs)
+				if (matches(config)) return sprite(config);
+			return null;
+		}
+
 		public Sprite GetActionSprite(AINodeAction action)
 		{
-			foreach (AINodeActionConfig c in config.ActionConfigs) if (c.Action == action) return c.Sprite;
-			return null;
+			return FindSprite(config.ActionConfigs, c => c.Action == action, c => c.Sprite);
 		}
 
 		public Sprite GetConditionSprite(AINodeCondition condition)
 		{
-			foreach (AINodeConditionConfig c in config.ConditionConfigs) if (c.Condition == condition) return c.Sprite;
-			return null;
+			return FindSprite(config.ConditionConfigs, c => c.Condition == condition, c => c.Sprite);
 		}
 
 		public Sprite GetTargetTypeSprite(AINodeTargetType targetType)
 		{
-			foreach (AINodeTargetTypeConfig c in config.TargetTypeConfigs) if (c.TargetType == targetType) return c.Sprite;
-			return null;
+			return FindSprite(config.TargetTypeConfigs, c => c.TargetType == targetType, c => c.Sprite);
 		}
 
 		public Sprite GetTargetSelectorSprite(AINodeTargetSelector targetSelector)
 		{
-			foreach (AINodeTargetSelectorConfig c in config.TargetSelectorConfigs) if (c.TargetSelector == targetSelector) return c.Sprite;
-			return null;
+			return FindSprite(config.TargetSelectorConfigs, c => c.TargetSelector == targetSelector, c => c.Sprite);
 		}
 
 		public Sprite GetTargetFilterSprite(AINodeTargetFilter targetFilter)
 		{
-			foreach (AINodeTargetFilterConfig c in config.TargetFilterConfigs) if (c.TargetFilter == targetFilter) return c.Sprite;
-			return null;
+			return FindSprite(config.TargetFilterConfigs, c => c.TargetFilter == targetFilter, c => c.Sprite);
 		}
 
 		#endregion
