@@ -113,6 +113,7 @@ namespace Gladiabots.Tests
 			using var game = OpenEditor();
 			game.Do("click AddAIButton");
 			Assert.False(game.Interactable("Canvas/TextInputPanel/OKButton"));
+			Assert.Equal("", game.Text("Canvas/TextInputPanel/invalidInputLabel"));
 			var cases = new (string name, string message)[]
 			{
 				("ab", "Input is too short! (3 chars min)"),

@@ -86,5 +86,26 @@ namespace Gladiabots.Tests
 			Assert.Equal("Attack Closest Enemy", game.Text("AIDebugger/Nodes/AINodeViewer_1/Tooltip/Label"));
 			Assert.True(game.Shown("AIDebugger/Nodes/AINodeViewer_1/Tooltip"));
 		}
+
+		[Fact]
+		public void TutorialStepsDisableButtonsAndComponentsThenWaitForATimeoutAndADisplay()
+		{
+			using var game = new Game();
+			foreach (Mission mission in TutorialMissionStorageManager.Instance.GetObjects().GetRange(0, 2))
+				GladiabotsPlayerStatManager.Instance.SetStat(mission.GetVictoryCountStatKey(), 1);
+			game.Do("click TutorialButton", "click \"Your own AI\"");
+			Behaviour debuggerControl = Headless.FindByPath("Canvas/GameScreen/AIDebugger").GetComponent<AIViewerGUIController>();
+			Assert.Equal("Watch", TutorialManager.Instance.GetCurrentStep().Name);
+			Assert.False(game.Interactable("Canvas/GameScreen/RestartButton"));
+			Assert.False(debuggerControl.enabled);
+
+			game.Do("wait 2.2");
+			Assert.Equal("Result", TutorialManager.Instance.GetCurrentStep().Name);
+			Assert.True(game.Interactable("Canvas/GameScreen/RestartButton"));
+			Assert.True(debuggerControl.enabled);
+
+			game.Do("click PlayButton", "wait 31");
+			Assert.Equal("End", TutorialManager.Instance.GetCurrentStep().Name);
+		}
 	}
 }
