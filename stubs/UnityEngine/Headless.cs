@@ -403,7 +403,7 @@ namespace UnityEngine
                 clone.name = source.name + "(Clone)";
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, pair.Value, map);
-                if (parent != null) clone.transform.SetParent(parent, !place && false);
+                if (parent != null) clone.transform.SetParent(parent, false);
                 if (place) { clone.transform.position = position; clone.transform.rotation = rotation; }
             });
             return original is GameObject ? clone : (Object)map[original];
@@ -459,10 +459,16 @@ namespace UnityEngine
                 return nl;
             }
             if (v is UnityEventBase ev) return ev.CloneWith(x => CopyValue(x, map));
-            if (t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null || t.IsValueType)
+            if (t.IsValueType)
             {
-                object n = t.IsValueType ? v : Activator.CreateInstance(t);
-                if (t.IsValueType) return v;
+                // A struct is copied field by field too, so references it holds are remapped.
+                object boxed = v;
+                CopyFields(v, boxed, map);
+                return boxed;
+            }
+            if (t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null)
+            {
+                object n = Activator.CreateInstance(t);
                 CopyFields(v, n, map);
                 return n;
             }

@@ -26,6 +26,8 @@ namespace Gladiabots.Tests
 			using var game = OpenEditor();
 			Assert.Equal("My AI", game.Text(Nodes + "AINodeViewer_0/Title"));
 			Assert.Equal(new Vector3(-300, 0, 0), Headless.FindByPath(Nodes + "AINodeViewer_1").transform.localPosition);
+			Assert.True(game.Shown(Nodes + "AINodeViewer_1/ConditionBackground"));
+			Assert.False(game.Shown(Nodes + "AINodeViewer_1/ActionBackground"));
 			// The root leads to four nodes: four drawn links and one free output.
 			Transform outputs = Headless.FindByPath(Nodes + "AINodeViewer_0/Outputs").transform;
 			Assert.Equal(5, outputs.childCount);
