@@ -139,7 +139,10 @@ namespace Gladiabots.Tests
 			Assert.Equal("Bot_P1#1", GladiabotsGame.Instance.SelectedBotViewer.name);
 			Assert.Equal("My AI", game.Text("AIDebugger/Nodes/AINodeViewer_0/Title"));
 			Assert.Contains("AIDebugger/Nodes/AINodeViewer_5: IsValid", game.Screen);
-			Assert.True(Headless.FindByPath("Bot_P1#1/rangesContainerRectTfm").GetComponent<CanvasGroup>().alpha > 0);
+			Assert.True(game.Shown("Bot_P1#1/rangesContainerRectTfm"));
+			Assert.True(game.Shown("Bot_P1#1/selectionMarkerRT"));
+			Assert.True(game.Shown("Bot_P1#1/targetLine"));
+			Assert.Equal("MoveToward", Headless.FindByPath("Bot_P1#1/actionIcon").GetComponent<UnityEngine.UI.Image>().sprite.name);
 
 			// The enemy bot can't be selected outside debug mode.
 			game.Do("click Bot_P2#2");
