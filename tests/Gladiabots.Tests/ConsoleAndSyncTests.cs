@@ -83,7 +83,7 @@ namespace Gladiabots.Tests
 		}
 
 		[Fact]
-		public void APullKeepsMatchingDataAndTakesTheServersNewerData()
+		public void APullKeepsMatchingDataPushesChangedDataAndTakesNewerData()
 		{
 			using var server = new PlayerDataServer(PlayerDataServer.FreePort());
 			string prefs;
@@ -99,6 +99,14 @@ namespace Gladiabots.Tests
 				game.Do("wait 2");
 				Assert.DoesNotContain(logs, l => l.Contains("overriding"));
 				Assert.Equal("My AI", PlayerAIStorageManager.Instance.GetObjects()[0].Name);
+			}
+
+			// Same version, other data: the local data is pushed.
+			PlayerPrefs.SetString("PlayerAIs_v1", "[{\"Nodes\":[],\"Name\":\"Local\"}]");
+			using (var game = new Game(server, prefs))
+			{
+				game.Do("wait 2");
+				Assert.Contains("\"Name\":\"Local\"", server.Answer("/PlayerAIs/Pull", Form("id", Id)));
 			}
 
 			// Another device pushed a newer version: the next boot takes it.
