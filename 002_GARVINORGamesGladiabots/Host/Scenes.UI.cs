@@ -16,7 +16,6 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(screen, "title", title);
 			Set(screen, "bgmName", bgmName);
 			Set(screen, "hideOnStart", true);
-			scene.Screens[typeof(T).Name] = screen;
 			return screen;
 		}
 

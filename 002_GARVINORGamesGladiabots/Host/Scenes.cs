@@ -83,7 +83,8 @@ namespace GARVINOR.Games.Gladiabots.Host
 			public Transform Prefabs;
 			public GameObject NodeViewerPfb;
 			public Transform Canvas;
-			public readonly Dictionary<string, UIScreen> Screens = new Dictionary<string, UIScreen>();
+			/// <summary>Entity viewer prefabs keyed by entity class name.</summary>
+			public Dictionary<string, GameObject> ViewerPfbs;
 		}
 
 		public static void BuildGame()
@@ -193,7 +194,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(botViewer, "bodyTfm", Node("Body", botModel).transform);
 			Set(botViewer, "shieldTfm", Node("Shield", botModel).transform);
 			Set(botViewer, "shieldImpactTfm", Node("ShieldImpact", botModel).transform);
-			var viewerPfbs = new Dictionary<string, GameObject>
+			scene.ViewerPfbs = new Dictionary<string, GameObject>
 			{
 				{ "Bot", botViewer.gameObject },
 				{ "Bullet", Viewer<BulletViewer>("BulletViewer", scene).gameObject },
@@ -201,14 +202,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 				{ "Base", Viewer<BaseViewer>("BaseViewer", scene).gameObject },
 				{ "Hotspot", Viewer<GladiabotsEntityViewer>("HotspotViewer", scene).gameObject },
 			};
-			arena.AddComponent<EntityViewerPrefabs>().Prefabs = viewerPfbs;
 			return gameViewer.transform;
-		}
-
-		/// <summary>Carries the viewer prefabs from the arena to the game while the scene is built.</summary>
-		private class EntityViewerPrefabs : MonoBehaviour
-		{
-			public Dictionary<string, GameObject> Prefabs;
 		}
 
 		private static T Viewer<T>(string name, SceneRefs scene) where T : EntityViewer
@@ -250,7 +244,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 
 			Type pairType = typeof(DeterministGame).GetNestedType("EntityViewerPfb", System.Reflection.BindingFlags.NonPublic);
 			var pairs = new List<object>();
-			foreach (var viewer in gameViewer.parent.GetComponent<EntityViewerPrefabs>().Prefabs)
+			foreach (var viewer in scene.ViewerPfbs)
 			{
 				object pair = Activator.CreateInstance(pairType);
 				pairType.GetField("entityType").SetValue(pair, viewer.Key);
