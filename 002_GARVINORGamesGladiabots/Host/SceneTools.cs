@@ -121,17 +121,10 @@ namespace GARVINOR.Games.Gladiabots.Host
 			return toggle;
 		}
 
-		/// <summary>A prefab: an object kept inactive under the scene's prefab root, cloned by Instantiate.</summary>
-		public static GameObject Prefab(string name, Transform prefabs, bool ui = true)
-		{
-			GameObject go = Node(name, prefabs, ui);
-			return go;
-		}
-
 		/// <summary>A toggle list element prefab: a Toggle with its AdvancedToggle and a label.</summary>
 		public static T ToggleElement<T>(string name, Transform prefabs) where T : Component
 		{
-			GameObject go = Prefab(name, prefabs);
+			GameObject go = UI(name, prefabs);
 			Add<Toggle>(go);
 			AdvancedToggle advancedToggle = Add<AdvancedToggle>(go);
 			T element = Add<T>(go);

@@ -137,7 +137,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 
 		private static GameObject BuildMissionElementPrefab(SceneRefs scene)
 		{
-			GameObject go = Prefab("MissionElement", scene.Prefabs);
+			GameObject go = UI("MissionElement", scene.Prefabs);
 			Add<Image>(go);
 			Button button = Add<Button>(go);
 			MissionUIListElement element = Add<MissionUIListElement>(go);
@@ -206,7 +206,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 
 		private static GameObject BuildNodeViewerPrefab(SceneRefs scene)
 		{
-			GameObject go = Prefab("NodeViewer", scene.Prefabs);
+			GameObject go = UI("NodeViewer", scene.Prefabs);
 			Add<Animator>(go);
 			AINodeViewer viewer = Add<AINodeViewer>(go);
 			Set(viewer, "outputsContainerRT", (RectTransform)UI("Outputs", go.transform).transform);
@@ -232,7 +232,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(drag, "canZoom", false);
 			Set(viewer, "dragController", drag);
 
-			GameObject output = Prefab("NodeOutput", scene.Prefabs);
+			GameObject output = UI("NodeOutput", scene.Prefabs);
 			AINodeOutput nodeOutput = Add<AINodeOutput>(output);
 			RectTransform link = (RectTransform)UI("Link", output.transform).transform;
 			Set(nodeOutput, "linkRT", link);
@@ -288,7 +288,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(editor, "targetSelectorList", List<AINodeTargetSelectorUIList>(panel, "TargetSelectorList", BuildNamedElementPrefab<AINodeTargetSelectorUIListElement>(scene, "TargetSelectorElement")));
 
 			GameObject filterElementPfb = BuildNamedElementPrefab<AINodeTargetFilterUIListElement>(scene, "FilterElement");
-			GameObject categoryPfb = Prefab("FilterCategoryElement", scene.Prefabs);
+			GameObject categoryPfb = UI("FilterCategoryElement", scene.Prefabs);
 			Add<LayoutElement>(categoryPfb);
 			AINodeTargetFilterCategoryUIListElement category = Add<AINodeTargetFilterCategoryUIListElement>(categoryPfb);
 			AINodeTargetFilterUIList filterList = List<AINodeTargetFilterUIList>(categoryPfb.transform, "FilterList", filterElementPfb, false);

@@ -117,7 +117,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			var locomotions = data["Locomotion"].ToObject<LocomotionModuleConfig[]>();
 			foreach (LocomotionModuleConfig config in locomotions)
 			{
-				GameObject model = Prefab(config.Module + "Model", scene.Prefabs, false);
+				GameObject model = Node(config.Module + "Model", scene.Prefabs);
 				Add<WeaponSlot>(Node("WeaponSlot", model.transform));
 				Add<CapacitySlot>(Node("CapacitySlot", model.transform));
 				foreach (ArmorModule armor in Enum.GetValues(typeof(ArmorModule)))
@@ -126,10 +126,10 @@ namespace GARVINOR.Games.Gladiabots.Host
 			}
 			var weapons = data["Weapon"].ToObject<WeaponModuleConfig[]>();
 			foreach (WeaponModuleConfig config in weapons)
-				config.ModelPfb = Prefab(config.Module + "Model", scene.Prefabs, false);
+				config.ModelPfb = Node(config.Module + "Model", scene.Prefabs);
 			var capacities = data["Capacity"].ToObject<CapacityModuleConfig[]>();
 			foreach (CapacityModuleConfig config in capacities)
-				config.ModelPfb = Prefab(config.Module + "Model", scene.Prefabs, false);
+				config.ModelPfb = Node(config.Module + "Model", scene.Prefabs);
 			Set(moduleManager, "locomotionModuleConfigs", locomotions);
 			Set(moduleManager, "weaponModuleConfigs", weapons);
 			Set(moduleManager, "capacityModuleConfigs", capacities);
@@ -177,9 +177,9 @@ namespace GARVINOR.Games.Gladiabots.Host
 			// Entity viewer prefabs, keyed by entity class name.
 			BotViewer botViewer = Viewer<BotViewer>("BotViewer", scene);
 			Add<BoxCollider>(botViewer.gameObject).size = new Vector3(1.5f, 2f, 1.5f);
-			GameObject explosion = Prefab("ExplosionVFX", scene.Prefabs, false);
+			GameObject explosion = Node("ExplosionVFX", scene.Prefabs);
 			Set(Add<SelfDestruct>(explosion), "delay", 1f);
-			GameObject impact = Prefab("ImpactVFX", scene.Prefabs, false);
+			GameObject impact = Node("ImpactVFX", scene.Prefabs);
 			Set(Add<SelfDestruct>(impact), "delay", 0.5f);
 			Set(botViewer, "impactVFXPfb", impact);
 			Set(botViewer, "explosionVFXPfb", explosion);
@@ -207,7 +207,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 
 		private static T Viewer<T>(string name, SceneRefs scene) where T : EntityViewer
 		{
-			GameObject go = Prefab(name, scene.Prefabs, false);
+			GameObject go = Node(name, scene.Prefabs);
 			Transform model = Node("Model", go.transform).transform;
 			T viewer = Add<T>(go);
 			Set(viewer, "modelTfm", model);

@@ -236,7 +236,10 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour mb) => !mb.destroyed && mb.started && mb.isActiveAndEnabled;
 
-        /// <summary>Runs frames until that much game time has passed (or the game quits).</summary>
+        /// <summary>
+        /// Runs frames until that much game time has passed (or the game quits). While the game is paused its
+        /// time stands still, so then it runs as many frames as that time takes.
+        /// </summary>
         public static void Wait(float seconds)
         {
             float end = Time.time + seconds;
