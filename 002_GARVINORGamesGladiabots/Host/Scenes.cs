@@ -30,19 +30,19 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Add<AnalyticsManager>(managers);
 			Add<AdvertisementManager>(managers);
 
-			WebSync(Add<PlayerAIStorageManager>(Node("PlayerAIStorageManager", managers.transform)), "PlayerAIs");
-			WebSync(Add<GladiabotsPlayerStatManager>(Node("PlayerStatManager", managers.transform)), "PlayerStats");
-			Local(Add<PlayerBlueprintStorageManager>(Node("PlayerBlueprintStorageManager", managers.transform)), "PlayerBlueprints");
-			Local(Add<TutorialPlayerAIStorageManager>(Node("TutorialPlayerAIStorageManager", managers.transform)), "TutorialPlayerAIs");
-			Shipped(Add<DefaultPlayerAIStorageManager>(Node("DefaultPlayerAIStorageManager", managers.transform)), "DefaultPlayerAIs.json");
-			Shipped(Add<DefaultTutorialPlayerAIStorageManager>(Node("DefaultTutorialPlayerAIStorageManager", managers.transform)), "TutorialAIs.json");
-			Shipped(Add<CPUAIStorageManager>(Node("CPUAIStorageManager", managers.transform)), "CPUAIs.json");
-			Shipped(Add<DefaultPlayerBlueprintStorageManager>(Node("DefaultPlayerBlueprintStorageManager", managers.transform)), "DefaultBlueprints.json");
-			Shipped(Add<CPUBlueprintStorageManager>(Node("CPUBlueprintStorageManager", managers.transform)), "CPUBlueprints.json");
-			Shipped(Add<TutorialMissionStorageManager>(Node("TutorialMissionStorageManager", managers.transform)), "TutorialMissions.json");
-			Shipped(Add<OfflineGameMissionStorageManager>(Node("OfflineGameMissionStorageManager", managers.transform)), "OfflineMissions.json");
-			Shipped(Add<TestMissionStorageManager>(Node("TestMissionStorageManager", managers.transform)), "TestMissions.json");
-			Shipped(Add<MapStorageManager>(Node("MapStorageManager", managers.transform)), "Maps.json");
+			WebSync(Manager<PlayerAIStorageManager>(managers), "PlayerAIs");
+			WebSync(Manager<GladiabotsPlayerStatManager>(managers), "PlayerStats");
+			Local(Manager<PlayerBlueprintStorageManager>(managers), "PlayerBlueprints");
+			Local(Manager<TutorialPlayerAIStorageManager>(managers), "TutorialPlayerAIs");
+			Shipped(Manager<DefaultPlayerAIStorageManager>(managers), "DefaultPlayerAIs.json");
+			Shipped(Manager<DefaultTutorialPlayerAIStorageManager>(managers), "TutorialAIs.json");
+			Shipped(Manager<CPUAIStorageManager>(managers), "CPUAIs.json");
+			Shipped(Manager<DefaultPlayerBlueprintStorageManager>(managers), "DefaultBlueprints.json");
+			Shipped(Manager<CPUBlueprintStorageManager>(managers), "CPUBlueprints.json");
+			Shipped(Manager<TutorialMissionStorageManager>(managers), "TutorialMissions.json");
+			Shipped(Manager<OfflineGameMissionStorageManager>(managers), "OfflineMissions.json");
+			Shipped(Manager<TestMissionStorageManager>(managers), "TestMissions.json");
+			Shipped(Manager<MapStorageManager>(managers), "Maps.json");
 			UnityEngine.Object.DontDestroyOnLoad(managers);
 
 			GameInitializer initializer = Add<GameInitializer>(Node("GameInitializer"));
@@ -50,6 +50,12 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(initializer, "modileTargetFrameRate", 30);
 			Set(initializer, "gameSceneName", "Game");
 			UnityEngine.Object.DontDestroyOnLoad(initializer);
+		}
+
+		/// <summary>A storage manager on its own object, named after its class, under the kept managers.</summary>
+		private static T Manager<T>(GameObject managers) where T : Component
+		{
+			return Add<T>(Node(typeof(T).Name, managers.transform));
 		}
 
 		private static void Local<T>(PlayerPrefsDataStorageManager<T> manager, string key) where T : StorableObject, new()
