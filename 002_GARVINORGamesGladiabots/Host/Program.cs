@@ -2,8 +2,6 @@
 // frames on the headless engine, reading one typed line at a time between frames, until Application.Quit
 // or the end of input.
 using System;
-using System.Diagnostics;
-using System.Threading;
 using UnityEngine;
 
 namespace GARVINOR.Games.Gladiabots.Host
@@ -15,35 +13,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Console.WriteLine("Gladiabots (headless). Server: " + Settings.ServerURL + ", player prefs: " + PlayerPrefs.Folder);
 			Boot();
 
-			var lines = new System.Collections.Concurrent.BlockingCollection<string>();
-			new Thread(() =>
-			{
-				string line;
-				while ((line = Console.ReadLine()) != null) lines.Add(line);
-				lines.CompleteAdding();
-			}) { IsBackground = true }.Start();
-
-			var clock = Stopwatch.StartNew();
-			double nextFrame = 0;
-			while (!Headless.QuitRequested)
-			{
-				if (lines.TryTake(out string line))
-				{
-					Console.WriteLine("> " + line);
-					HeadlessPlayer.Execute(line);
-					continue;
-				}
-				if (lines.IsCompleted)
-					break;
-				// Frames are paced in real time between typed lines.
-				double wait = nextFrame - clock.Elapsed.TotalSeconds;
-				if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(Math.Min(wait, 0.05)));
-				if (clock.Elapsed.TotalSeconds >= nextFrame)
-				{
-					Headless.Step();
-					nextFrame += Headless.FrameStep;
-				}
-			}
+			HeadlessPlayer.Play();
 			return 0;
 		}
 

@@ -91,7 +91,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Add<Image>(go);
 			Button button = Add<Button>(go);
 			Add<Animator>(go);
-			Add<AdvancedButton>(go);
+			Set(Add<AdvancedButton>(go), "sfxName", "Click");
 			Label(go.transform, "Label", label);
 			if (target != null)
 			{
@@ -113,10 +113,20 @@ namespace GARVINOR.Games.Gladiabots.Host
 			return button;
 		}
 
+		/// <summary>A BACK button to that screen; Escape presses it too (AdvancedButton's shortcut).</summary>
+		public static Button Back(Transform parent, UIScreen screen)
+		{
+			Button button = Link(parent, "BackButton", "BACK", screen);
+			Set(button.GetComponent<AdvancedButton>(), "shortcut", KeyCode.Escape);
+			return button;
+		}
+
+		/// <summary>A toggle with its AdvancedToggle (which joins the first ToggleGroup above it) and its label.</summary>
 		public static Toggle Toggle(Transform parent, string name, string label)
 		{
 			GameObject go = UI(name, parent);
 			Toggle toggle = Add<Toggle>(go);
+			Set(Add<AdvancedToggle>(go), "sfxName", "Click");
 			Label(go.transform, "Label", label);
 			return toggle;
 		}
@@ -126,7 +136,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 		{
 			GameObject go = UI(name, prefabs);
 			Add<Toggle>(go);
-			AdvancedToggle advancedToggle = Add<AdvancedToggle>(go);
+			AdvancedToggle advancedToggle = Set(Add<AdvancedToggle>(go), "sfxName", "Click");
 			T element = Add<T>(go);
 			Set(element, "advancedToggle", advancedToggle);
 			return element;

@@ -36,6 +36,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Add<Canvas>(canvasGO);
 			Add<UIManager>(canvasGO);
 			Add<UIScreenManager>(canvasGO);
+			Set(Add<UIHideTest>(canvasGO), "rectTfm", canvasRT);
 			scene.Canvas = canvasRT;
 
 			Add<ScreenBackground>(UI("ScreenBackground", canvasRT));
@@ -81,14 +82,14 @@ namespace GARVINOR.Games.Gladiabots.Host
 			foreach (MissionsScreen missions in new MissionsScreen[] { tutorialMissions, offlineMissions })
 			{
 				Set(missions, "missionList", List<MissionUIList>(missions.transform, "MissionList", missionElementPfb, false));
-				Link(missions.transform, "BackButton", "BACK", mainMenu);
+				Back(missions.transform, mainMenu);
 			}
 
 			BuildGameScreen(scene, gameScreen, aiEditor);
 			BuildAIEditor(scene, aiEditor, aiListPanel, mainMenu);
 			BuildBlueprints(scene, blueprints, blueprintListPanel, mainMenu);
 			Set(aisScreen, "aiList", List<AIUIList>(aisScreen.transform, "AIList", BuildNamedElementPrefab<AIUIListElement>(scene, "AIElement")));
-			Link(aisScreen.transform, "BackButton", "BACK", mainMenu);
+			Back(aisScreen.transform, mainMenu);
 
 			// Panels' content
 			Set(aiListPanel, "aiList", List<AIUIList>(aiListPanel.transform, "AIList", BuildNamedElementPrefab<AIUIListElement>(scene, "AIElement")));
@@ -115,6 +116,11 @@ namespace GARVINOR.Games.Gladiabots.Host
 
 			Set(tutorialPanel, "highlightColor", "#ffcc00");
 			Set(tutorialPanel, "moveSpeed", 10f);
+			// Drawn under the panel's own widgets and over the rest: while shown, only the tutorial can be pressed.
+			RectTransform overlay = (RectTransform)Add<Image>(UI("Overlay", tutorialPanel.transform)).transform;
+			overlay.sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height) * 2f;
+			overlay.SetAsFirstSibling();
+			Set(tutorialPanel, "instructionsOverlay", overlay);
 			Set(messagePanel, "titleLabel", Label(messagePanel.transform, "Title", ""));
 			Set(messagePanel, "messageLabel", Label(messagePanel.transform, "Message", ""));
 			Button(messagePanel.transform, "OKButton", "OK", messagePanel, "Hide");
@@ -223,6 +229,13 @@ namespace GARVINOR.Games.Gladiabots.Host
 				typeConfigs.Add(new AINodeTypeViewerConfig { Type = type, BackgroundRectTfm = background, Size = type == AINodeType.Neutral ? new Vector2(40, 40) : new Vector2(160, 60) });
 			}
 			Set(viewer, "typeConfigs", typeConfigs.ToArray());
+			RectTransform filterIcons = (RectTransform)UI("FilterIcons", go.transform).transform;
+			var filterIconImages = new List<Image>();
+			for (int i = 1; i <= 5; i++)
+				filterIconImages.Add(Add<Image>(UI("FilterIcon" + i, filterIcons)));
+			Set(viewer, "targetParamsIconsRectTfm", filterIcons);
+			Set(viewer, "targetParamsIcons", filterIconImages.ToArray());
+			Button(go.transform, "OptionsButton", "...", viewer, "ShowOptionsPanel");
 			Set(viewer, "duplicatePositionOffset", new Vector2(40, -40));
 			Set(viewer, "childPositionOffset", new Vector2(0, -100));
 			Set(viewer, "doubleClickTimeout", 0.3f);
@@ -236,8 +249,10 @@ namespace GARVINOR.Games.Gladiabots.Host
 			AINodeOutput nodeOutput = Add<AINodeOutput>(output);
 			RectTransform link = (RectTransform)UI("Link", output.transform).transform;
 			Set(nodeOutput, "linkRT", link);
-			Button delete = Button(link, "DeleteButton", "X", nodeOutput, "OnDeleteButtonClick");
-			Set(nodeOutput, "linkDeleteIconRT", (RectTransform)delete.transform);
+			// The output shows and hides the icon that holds the button, so the button's own Start can't show it.
+			RectTransform deleteIcon = (RectTransform)UI("DeleteIcon", link).transform;
+			Button(deleteIcon, "DeleteButton", "X", nodeOutput, "OnDeleteButtonClick");
+			Set(nodeOutput, "linkDeleteIconRT", deleteIcon);
 			Set(nodeOutput, "iconRT", (RectTransform)UI("Icon", output.transform).transform);
 			Set(nodeOutput, "dragZone", UI("DragZone", output.transform));
 			Set(viewer, "outputPfb", output);
@@ -262,7 +277,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			AIViewer viewer = (AIViewer)Get(aiEditor, "aiViewer");
 			Button(screen, "ZoomInButton", "+", viewer, "ZoomIn");
 			Button(screen, "ZoomOutButton", "-", viewer, "ZoomOut");
-			Link(screen, "BackButton", "BACK", mainMenu);
+			Back(screen, mainMenu);
 		}
 
 		private static void BuildNodeEditor(SceneRefs scene, AINodeEditorPanel editor)
@@ -315,7 +330,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			{
 				GameObject go = UI(char.ToUpper(group.field[0]) + group.field.Substring(1) + "Modules", screen);
 				BlueprintModuleGroupComponent component = Add<BlueprintModuleGroupComponent>(go);
-				Add<ToggleGroup>(go).allowSwitchOff = true;
+				Add<ToggleGroup>(go);
 				var toggles = new List<Toggle>();
 				foreach (object module in Enum.GetValues(group.modules))
 					toggles.Add(Toggle(go.transform, module.ToString(), module.ToString()));
@@ -328,7 +343,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Button(screen, "AddBlueprintButton", "NEW", blueprints, "OnAddBlueprintButtonClick");
 			Button(screen, "PreviousBlueprintButton", "<", blueprints, "OnPreviousBlueprintButtonClick");
 			Button(screen, "NextBlueprintButton", ">", blueprints, "OnNextBlueprintButtonClick");
-			Link(screen, "BackButton", "BACK", mainMenu);
+			Back(screen, mainMenu);
 		}
 	}
 }

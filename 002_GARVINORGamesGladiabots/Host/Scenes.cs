@@ -151,6 +151,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			audioManager.sfxClipsByNameKeys = sfxNames;
 			audioManager.bgmClipsByNameValues = bgmNames.ConvertAll(n => new AudioClip { name = n, length = 60f });
 			audioManager.sfxClipsByNameValues = sfxNames.ConvertAll(n => new AudioClip { name = n, length = 0.2f });
+			((AudioSource)Get(audioManager, "bgmAudioSrc")).loop = true;
 		}
 
 		#endregion
@@ -177,6 +178,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(cameraController, "minCamDist", -40f);
 			Set(cameraController, "maxCamDist", -10f);
 			Set(cameraController, "perspectiveCamZoomSpeed", 5f);
+			Set(cameraController, "mouseWheelZoomSpeed", 5f);
 
 			GameObject gameViewer = Node("GameViewer", arena.transform);
 

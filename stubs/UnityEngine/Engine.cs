@@ -355,7 +355,7 @@ namespace UnityEngine
         public int GetInteger(string name) => Parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
     }
 
-    /// <summary>AudioSource: plays by marking the clip as playing for its length; no sound is made.</summary>
+    /// <summary>AudioSource: plays by marking the clip as playing for its length (a loop for ever); no sound is made, the clip is printed.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -363,7 +363,11 @@ namespace UnityEngine
         public bool loop, playOnAwake, mute;
         float endTime = -1f;
         public bool isPlaying => endTime >= 0 && (loop || Time.unscaledTime < endTime);
-        public void Play() { endTime = Time.unscaledTime + (clip != null ? clip.length : 0f); }
+        public void Play()
+        {
+            endTime = Time.unscaledTime + (clip != null ? clip.length : 0f);
+            Console.WriteLine("[Audio] " + name + ": " + (clip != null ? clip.name : "no clip") + (loop ? " (loop)" : ""));
+        }
         public void PlayOneShot(AudioClip c) { endTime = Time.unscaledTime + (c != null ? c.length : 0f); }
         public void Stop() { endTime = -1f; }
         public void Pause() { endTime = -1f; }

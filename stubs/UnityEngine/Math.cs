@@ -168,13 +168,22 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
+        /// <summary>z along forward, y as close to up as it can be; an up along forward is ignored (no roll).</summary>
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)
         {
-            forward = forward.normalized;
-            if (forward.sqrMagnitude < 1E-10f) return identity;
-            float yaw = Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
-            float pitch = -Mathf.Asin(Mathf.Clamp(forward.y, -1f, 1f)) * Mathf.Rad2Deg;
-            return Euler(pitch, yaw, 0f);
+            Vector3 z = forward.normalized;
+            if (z.sqrMagnitude < 1E-10f) return identity;
+            Vector3 x = Vector3.Cross(up, z).normalized;
+            if (x.sqrMagnitude < 1E-10f)
+                return Euler(-Mathf.Asin(Mathf.Clamp(z.y, -1f, 1f)) * Mathf.Rad2Deg, Mathf.Atan2(z.x, z.z) * Mathf.Rad2Deg, 0f);
+            Vector3 y = Vector3.Cross(z, x);
+            // The rotation matrix with columns x, y, z, as a quaternion.
+            float trace = x.x + y.y + z.z, s;
+            if (trace > 0f) { s = Mathf.Sqrt(trace + 1f) * 2f; return new Quaternion((y.z - z.y) / s, (z.x - x.z) / s, (x.y - y.x) / s, 0.25f * s); }
+            if (x.x > y.y && x.x > z.z) { s = Mathf.Sqrt(1f + x.x - y.y - z.z) * 2f; return new Quaternion(0.25f * s, (y.x + x.y) / s, (z.x + x.z) / s, (y.z - z.y) / s); }
+            if (y.y > z.z) { s = Mathf.Sqrt(1f + y.y - x.x - z.z) * 2f; return new Quaternion((y.x + x.y) / s, 0.25f * s, (z.y + y.z) / s, (z.x - x.z) / s); }
+            s = Mathf.Sqrt(1f + z.z - x.x - y.y) * 2f;
+            return new Quaternion((z.x + x.z) / s, (z.y + y.z) / s, 0.25f * s, (x.y - y.x) / s);
         }
         public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);

@@ -1,6 +1,6 @@
-// Stand-in for the player's hands and eyes on a headless Unity: typed lines become pointer clicks and drags
-// (delivered as Unity's event system and raycasters would), inspector-style calls, waits, and a text print of
-// the shown UI. Any other line goes to the Opencoding console commands.
+// Stand-in for the player's hands and eyes on a headless Unity: typed lines become pointer clicks, drags, holds,
+// hovers, keys and wheel turns (delivered as Unity's event system and raycasters would), inspector-style calls,
+// waits, and a text print of the shown UI. Any other line goes to the Opencoding console commands.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,7 +23,8 @@ namespace UnityEngine
             {
                 switch (words[0].ToLowerInvariant())
                 {
-                    case "click": return Click(Find(words[1]));
+                    case "click": return Click(Find(words[1]), 0f);
+                    case "hold": return Click(Find(words[1]), float.Parse(words[2], CultureInfo.InvariantCulture));
                     case "drag":
                         return words.Length >= 4 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
                             ? Drag(Find(words[1]), new Vector2(x, float.Parse(words[3], CultureInfo.InvariantCulture)), null)
@@ -31,12 +32,51 @@ namespace UnityEngine
                     case "send": return Send(Find(words[1]), words[2], words.Skip(3).ToArray());
                     case "wait": Headless.Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); return true;
                     case "screen": Console.Write(Screen()); return true;
+                    case "key": return Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                    case "scroll": return Scroll(float.Parse(words[1], CultureInfo.InvariantCulture), words.Length > 2 ? Find(words[2]) : null);
+                    case "hover": return Hover(words.Length > 1 ? Find(words[1]) : null);
                     default: return Opencoding.CommandHandlerSystem.CommandHandlers.Execute(line);
                 }
             }
             catch (PlayerLineException e) { Console.WriteLine(e.Message); return false; }
             catch (IndexOutOfRangeException) { Console.WriteLine("Missing argument: " + line); return false; }
             catch (FormatException) { Console.WriteLine("Not a number: " + line); return false; }
+            catch (Exception e) when (e is InvalidCastException || e is ArgumentException || e is OverflowException) { Console.WriteLine("Not a valid value: " + line); return false; }
+        }
+
+        /// <summary>
+        /// Runs frames, paced in real time, reading one typed line at a time from standard input between them,
+        /// until Application.Quit or the end of input.
+        /// </summary>
+        public static void Play()
+        {
+            var lines = new System.Collections.Concurrent.BlockingCollection<string>();
+            new System.Threading.Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null) lines.Add(line);
+                lines.CompleteAdding();
+            }) { IsBackground = true }.Start();
+
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            double nextFrame = 0;
+            while (!Headless.QuitRequested)
+            {
+                if (lines.TryTake(out string line))
+                {
+                    Console.WriteLine("> " + line);
+                    Execute(line);
+                    continue;
+                }
+                if (lines.IsCompleted) break;
+                double wait = nextFrame - clock.Elapsed.TotalSeconds;
+                if (wait > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Math.Min(wait, 0.05)));
+                if (clock.Elapsed.TotalSeconds >= nextFrame)
+                {
+                    Headless.Step();
+                    nextFrame += Headless.FrameStep;
+                }
+            }
         }
 
         class PlayerLineException : Exception { public PlayerLineException(string m) : base(m) { } }
@@ -126,9 +166,45 @@ namespace UnityEngine
             if (EventSystem.current != null) EventSystem.current.PointerOverObject = go != null && IsUI(go) ? go : null;
         }
 
-        static bool Click(GameObject go)
+        static Rect WorldRect(RectTransform rt)
+        {
+            Rect r = rt.rect;
+            Vector3 a = rt.TransformPoint(new Vector3(r.xMin, r.yMin)), b = rt.TransformPoint(new Vector3(r.xMax, r.yMax));
+            return new Rect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y));
+        }
+
+        /// <summary>
+        /// The active raycast-target image drawn above a UI object (later in its canvas's order, not a child of it) that
+        /// covers it, as Unity's raycaster finds it first. Widgets are not laid out headless, so only an image that
+        /// covers the whole screen, as an overlay does, is taken to cover what is drawn below it.
+        /// </summary>
+        static Image CoveredBy(GameObject go)
+        {
+            if (!IsUI(go)) return null;
+            bool above = false;
+            foreach (GameObject other in Headless.AllObjects())
+            {
+                above |= other == go;
+                Image image = other.GetComponent<Image>();
+                if (!above || image == null || !image.enabled || !image.raycastTarget || other.transform.root != go.transform.root
+                    || other.transform.IsChildOf(go.transform) || !IsShown(other) || !BlocksRaycasts(other)) continue;
+                Rect r = WorldRect((RectTransform)other.transform);
+                if (r.xMin <= 0 && r.yMin <= 0 && r.xMax >= UnityEngine.Screen.width && r.yMax >= UnityEngine.Screen.height) return image;
+            }
+            return null;
+        }
+
+        static void CheckPointable(GameObject go)
         {
             if (!IsShown(go) || !BlocksRaycasts(go)) throw new PlayerLineException("Not shown: " + Headless.PathOf(go));
+            Image cover = CoveredBy(go);
+            if (cover != null) throw new PlayerLineException("Covered: " + Headless.PathOf(go) + " by " + Headless.PathOf(cover.gameObject));
+        }
+
+        /// <summary>A click, or with a hold time a long press: pressed, frames run for that long, released.</summary>
+        static bool Click(GameObject go, float hold)
+        {
+            CheckPointable(go);
             Vector2 position = ScreenPosition(go);
             Over(go, position);
             Input.SetMouseButton(0, true);
@@ -139,7 +215,7 @@ namespace UnityEngine
                 Run<IPointerDownHandler>(press, h => h.OnPointerDown(data));
                 press = press ?? Handler<IPointerClickHandler>(go);
                 data.pointerPress = data.rawPointerPress = press;
-                Headless.Step();
+                Press(hold);
                 Input.SetMouseButton(0, false);
                 Run<IPointerUpHandler>(press, h => h.OnPointerUp(data));
                 if (press != null && press == Handler<IPointerClickHandler>(go))
@@ -150,7 +226,7 @@ namespace UnityEngine
                 Collider collider = go.GetComponentInChildren<Collider>();
                 if (collider == null || !collider.enabled) throw new PlayerLineException("Nothing to click on " + Headless.PathOf(go));
                 CallMouse(collider.gameObject, "OnMouseDown");
-                Headless.Step();
+                Press(hold);
                 Input.SetMouseButton(0, false);
                 CallMouse(collider.gameObject, "OnMouseUp");
                 CallMouse(collider.gameObject, "OnMouseUpAsButton");
@@ -160,6 +236,12 @@ namespace UnityEngine
             return true;
         }
 
+        static void Press(float hold)
+        {
+            if (hold > 0) Headless.Wait(hold);
+            else Headless.Step();
+        }
+
         static void CallMouse(GameObject go, string message)
         {
             foreach (var mb in go.GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled)) Headless.CallMessage(mb, message);
@@ -167,7 +249,7 @@ namespace UnityEngine
 
         static bool Drag(GameObject go, Vector2? to, GameObject target)
         {
-            if (!IsShown(go) || !BlocksRaycasts(go)) throw new PlayerLineException("Not shown: " + Headless.PathOf(go));
+            CheckPointable(go);
             Vector2 from = ScreenPosition(go);
             Vector2 end = to ?? ScreenPosition(target);
             Over(go, from);
@@ -199,6 +281,45 @@ namespace UnityEngine
             Run<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
             Headless.Step();
             Over(null, end);
+            return true;
+        }
+
+        /// <summary>A key pressed for one frame, then released.</summary>
+        static bool Key(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Headless.Step();
+            Input.SetKey(key, false);
+            Headless.Step();
+            return true;
+        }
+
+        /// <summary>The mouse wheel turned for one frame, with the pointer over that object (or where it is).</summary>
+        static bool Scroll(float delta, GameObject over)
+        {
+            Vector2 position = over != null ? ScreenPosition(over) : (Vector2)Input.mousePosition;
+            Over(over, position);
+            Input.SetAxis("Mouse ScrollWheel", delta);
+            var data = NewPointer(over, position);
+            data.scrollDelta = new Vector2(0, delta);
+            Run<IScrollHandler>(Handler<IScrollHandler>(over), h => h.OnScroll(data));
+            Headless.Step();
+            Over(hovered, position);
+            return true;
+        }
+
+        static GameObject hovered;
+
+        /// <summary>The pointer leaves the object it was over and enters this one (or none).</summary>
+        static bool Hover(GameObject go)
+        {
+            Vector2 position = go != null ? ScreenPosition(go) : (Vector2)Input.mousePosition;
+            var data = NewPointer(go, position);
+            if (hovered != null && hovered != go) Run<IPointerExitHandler>(Handler<IPointerExitHandler>(hovered), h => h.OnPointerExit(data));
+            if (go != null && go != hovered) Run<IPointerEnterHandler>(Handler<IPointerEnterHandler>(go), h => h.OnPointerEnter(data));
+            hovered = go;
+            Over(go, position);
+            Headless.Step();
             return true;
         }
 

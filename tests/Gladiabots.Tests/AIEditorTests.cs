@@ -47,6 +47,8 @@ namespace Gladiabots.Tests
 
 			AINode node = PlayerAI.GetNode(6);
 			Assert.Equal("FleeFrom Weakest Enemy (ShortRange)", node.ToString());
+			Assert.Contains("[image] " + Nodes + "AINodeViewer_6/FilterIcons/FilterIcon1: ShortRange", game.Screen);
+			Assert.False(game.Shown(Nodes + "AINodeViewer_6/FilterIcons/FilterIcon2"));
 			Assert.Contains(6, PlayerAI.GetRootNode().OutputIDs);
 			Assert.Contains("\"ID\":6", SavedAIs);
 			game.Do("wait 2");
@@ -86,13 +88,13 @@ namespace Gladiabots.Tests
 			Assert.Equal(AINodeTargetSelector.Strongest, PlayerAI.GetNode(3).TargetSelector);
 
 			// The options panel edits, duplicates and deletes too.
-			game.Do("send AINodeViewer_5 ShowOptionsPanel", "click AINodeOptionsPanel/DuplicateButton");
+			game.Do("click AINodeViewer_5/OptionsButton", "click AINodeOptionsPanel/DuplicateButton");
 			Assert.Equal(7, PlayerAI.Nodes.Count);
 
 			// Links: drop a free output onto a node, delete it with its link's button.
 			game.Do("drag AINodeViewer_1/Outputs/#-1 AINodeViewer_5");
 			Assert.Equal(new[] { 2, 5 }, PlayerAI.GetNode(1).OutputIDs);
-			game.Do("click AINodeViewer_1/Outputs/#1/Link/DeleteButton");
+			game.Do("click AINodeViewer_1/Outputs/#1/Link/DeleteIcon/DeleteButton");
 			Assert.Equal(new[] { 2 }, PlayerAI.GetNode(1).OutputIDs);
 
 			// Dragging a node moves it with the nodes linked below it.

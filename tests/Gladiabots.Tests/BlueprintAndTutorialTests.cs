@@ -31,6 +31,10 @@ namespace Gladiabots.Tests
 
 			game.Do("click ArmorModules/LightWeight");
 			Assert.Equal(ArmorModule.LightWeight, PlayerBlueprintStorageManager.Instance.GetObject("Tank").armorModule);
+			Assert.Contains("[toggle] " + Screen + "ArmorModules/Carapace off", game.Screen);
+			// The chosen module stays chosen when clicked again.
+			game.Do("click ArmorModules/LightWeight");
+			Assert.Contains("[toggle] " + Screen + "ArmorModules/LightWeight on", game.Screen);
 			Assert.Contains("\"armorModule\":0", PlayerPrefs.GetString("PlayerBlueprints_v1"));
 			Assert.Equal("3", game.Text(Screen + "ArmorStat/valueLabel"));
 
@@ -47,29 +51,48 @@ namespace Gladiabots.Tests
 		}
 
 		[Fact]
-		public void ATutorialMissionRunsItsStepsUntilTheEnd()
+		public void AWonTutorialMissionRunsItsStepsIsCountedAndUnlocksTheNextOne()
 		{
 			using var game = new Game();
 			game.Do("click TutorialButton", "click \"First steps\"");
+			Mission first = GladiabotsGame.Instance.Mission;
+			Assert.Equal(1, first.GetLaunchCount());
+			Assert.Equal("Bring the ball to your base", game.Text("Canvas/GameScreen/Objective"));
+			Assert.Equal("00:20", game.Text("Canvas/GameScreen/Timer/Label"));
+			Assert.True(GladiabotsGame.Instance.IsReset);
 			Assert.StartsWith("Your bot follows its <color=#ffcc00>AI</color>", game.Text("Canvas/TutorialPanel/instructionsLabel"));
 			Assert.False(game.Shown("Canvas/TutorialPanel/NextButton"));
 			Assert.False(Headless.FindByPath("Bot_P1#1").GetComponent<Collider>().enabled);
 			Assert.True(game.Shown("Canvas/UIHighlighter1"));
+			// No way out of the match until the tutorial ends.
+			Assert.False(game.Interactable("Canvas/GameScreen/BackButton"));
+			Assert.False(game.Shown("Canvas/GameScreen/EditAIButton"));
 
 			// The trigger button moves on; the next step waits for the bot to have the ball.
 			game.Do("click PlayButton");
 			Assert.Equal("Watch your bot take the <color=#ffcc00>ball</color>.", game.Text("Canvas/TutorialPanel/instructionsLabel"));
 			game.Do("wait 3");
 			Assert.StartsWith("Now it brings the ball", game.Text("Canvas/TutorialPanel/instructionsLabel"));
-			Assert.False(game.Shown("Canvas/GameScreen/EditAIButton"));
 			Assert.True(Headless.FindByPath("Bot_P1#1").GetComponent<Collider>().enabled);
 
 			game.Do("wait 18");
 			Assert.Equal("Well done! Press <color=#ffcc00>NEXT</color> to go on.", game.Text("Canvas/TutorialPanel/instructionsLabel"));
-			Assert.True(game.Shown("Canvas/GameScreen/EditAIButton"));
+			Assert.Equal("VICTORY", game.Text("Canvas/GameOverPanel/titleLabel"));
+			Assert.True(first.IsComplete());
+			Assert.False(game.Shown("Canvas/GameOverPanel/RetryButton"));
+			Assert.False(game.Shown("Canvas/GameOverPanel/ReplayButton"));
+			// The overlay covers the game over panel until the tutorial's own NEXT.
+			Assert.False(HeadlessPlayer.Execute("click NextLevelButton"));
 			game.Do("click TutorialPanel/NextButton");
 			Assert.False(TutorialManager.Instance.IsRunning());
 			Assert.False(game.Shown("Canvas/TutorialPanel"));
+			Assert.True(game.Interactable("Canvas/GameScreen/BackButton"));
+			Assert.True(game.Shown("Canvas/GameScreen/EditAIButton"));
+
+			game.Do("click NextLevelButton");
+			Assert.Equal("First fight", GladiabotsGame.Instance.Mission.Name);
+			Assert.False(game.Shown("Canvas/GameOverPanel"));
+			Assert.Equal("Select", TutorialManager.Instance.GetCurrentStep().Name);
 		}
 
 		[Fact]

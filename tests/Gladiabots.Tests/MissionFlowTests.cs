@@ -30,6 +30,40 @@ namespace Gladiabots.Tests
 		}
 
 		[Fact]
+		public void KeysTheWheelAndClicksReachShortcutsTheHideTestZoomsAndSounds()
+		{
+			using var game = new Game();
+			AudioSource sfx = Headless.FindByPath("AudioManager/unscaledSFXAudioSrc").GetComponent<AudioSource>();
+			game.Do("click TutorialButton");
+			Assert.Equal("Click", sfx.clip.name);
+			Assert.True(sfx.isPlaying);
+			game.Do("key Escape");
+			Assert.True(game.Shown("Canvas/MainMenuScreen"));
+			Assert.False(game.Shown("Canvas/TutorialMissionsScreen"));
+			game.Do("key Space");
+			Assert.False(game.Shown("Canvas/MainMenuScreen"));
+			game.Do("key Space");
+			Assert.True(game.Shown("Canvas/MainMenuScreen"));
+
+			// The wheel zooms the arena camera, but not over the UI.
+			Transform camera = Headless.FindByPath("Arena/CameraSupport/MainCamera").transform;
+			game.Do("scroll 1 Arena/Ground");
+			Assert.Equal(-20f, camera.localPosition.z);
+			game.Do("scroll 1 MainMenuScreen/TutorialButton");
+			Assert.Equal(-20f, camera.localPosition.z);
+			game.Do("UnlockMissions", "click AIEditorButton");
+			Transform nodes = Headless.FindByPath("AIEditorScreen/AIViewer/Nodes").transform;
+			float scale = nodes.localScale.x;
+			game.Do("scroll 1 AIEditorScreen/AIViewer");
+			Assert.Equal(scale + 0.1f, nodes.localScale.x, 3);
+
+			// A line whose argument doesn't convert is refused; the game goes on. The music loops.
+			Assert.False(HeadlessPlayer.Execute("send TutorialManager WaitForVisibility Canvas true"));
+			game.Do("wait 61");
+			Assert.True(Headless.FindByPath("AudioManager/bgmAudioSrc").GetComponent<AudioSource>().isPlaying);
+		}
+
+		[Fact]
 		public void MissionListsUnlockInOrderAndShowTestMissionsInDebugMode()
 		{
 			using var game = new Game();
@@ -45,31 +79,6 @@ namespace Gladiabots.Tests
 		}
 
 		[Fact]
-		public void AWonMissionIsCountedAndUnlocksTheNextOne()
-		{
-			using var game = new Game();
-			game.Do("click TutorialButton", "click \"First steps\"");
-			Mission first = GladiabotsGame.Instance.Mission;
-			Assert.Equal(1, first.GetLaunchCount());
-			Assert.Equal("Bring the ball to your base", game.Text("Canvas/GameScreen/Objective"));
-			Assert.Equal("00:20", game.Text("Canvas/GameScreen/Timer/Label"));
-			Assert.True(GladiabotsGame.Instance.IsReset);
-
-			game.Do("click PlayButton", "wait 21");
-			Assert.Equal("VICTORY", game.Text("Canvas/GameOverPanel/titleLabel"));
-			Assert.True(first.IsComplete());
-			Assert.True(game.Interactable("Canvas/GameOverPanel/NextLevelButton"));
-			Assert.False(game.Shown("Canvas/GameOverPanel/RetryButton"));
-			Assert.False(game.Shown("Canvas/GameOverPanel/ReplayButton"));
-
-			game.Do("click NextLevelButton");
-			Assert.Equal("First fight", GladiabotsGame.Instance.Mission.Name);
-			Assert.False(game.Shown("Canvas/GameOverPanel"));
-			game.Do("click GameScreen/BackButton");
-			Assert.True(game.Interactable(Tutorials + "First fight"));
-		}
-
-		[Fact]
 		public void TheLastTutorialUnlocksTheEditorAndALostMissionOffersARetry()
 		{
 			using var game = new Game();
@@ -77,7 +86,7 @@ namespace Gladiabots.Tests
 				GladiabotsPlayerStatManager.Instance.SetStat(mission.GetVictoryCountStatKey(), 1);
 			game.Do("click TutorialButton", "click \"Your own AI\"", "click PlayButton", "wait 31");
 			Assert.Equal("VICTORY", game.Text("Canvas/GameOverPanel/titleLabel"));
-			game.Do("click GameOverPanel/BackButton", "click TutorialMissionsScreen/BackButton");
+			game.Do("click TutorialPanel/NextButton", "click GameOverPanel/BackButton", "click TutorialMissionsScreen/BackButton");
 			Assert.True(game.Interactable("Canvas/MainMenuScreen/AIEditorButton"));
 			Assert.True(game.Interactable("Canvas/MainMenuScreen/OfflineMissionsButton"));
 
@@ -143,6 +152,9 @@ namespace Gladiabots.Tests
 			Assert.True(game.Shown("Bot_P1#1/selectionMarkerRT"));
 			Assert.True(game.Shown("Bot_P1#1/targetLine"));
 			Assert.Equal("MoveToward", Headless.FindByPath("Bot_P1#1/actionIcon").GetComponent<UnityEngine.UI.Image>().sprite.name);
+			// The debugger is read-only: its links have no delete button.
+			Assert.True(game.Shown("AIDebugger/Nodes/AINodeViewer_0/Outputs/#0/Link"));
+			Assert.False(game.Shown("AIDebugger/Nodes/AINodeViewer_0/Outputs/#0/Link/DeleteIcon/DeleteButton"));
 
 			// The enemy bot can't be selected outside debug mode.
 			game.Do("click Bot_P2#2");
