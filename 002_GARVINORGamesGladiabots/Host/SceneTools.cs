@@ -1,12 +1,10 @@
 // What a scene file does in the editor: create objects, add components and set their serialized fields.
-using System;
-using System.Collections;
 using System.IO;
-using System.Reflection;
 using GARVINOR.Plugins.UI;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
+using static UnityEngine.Inspector;
 
 namespace GARVINOR.Games.Gladiabots.Host
 {
@@ -40,41 +38,6 @@ namespace GARVINOR.Games.Gladiabots.Host
 		public static T Add<T>(GameObject go) where T : Component
 		{
 			return go.AddComponent<T>();
-		}
-
-		/// <summary>Sets a serialized field, private ones and those of base classes too, as the inspector does.</summary>
-		public static T Set<T>(T target, string field, object value)
-		{
-			for (Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (info == null)
-					continue;
-				if (value is IList list && info.FieldType.IsArray && !info.FieldType.IsInstanceOfType(value))
-				{
-					Array array = Array.CreateInstance(info.FieldType.GetElementType(), list.Count);
-					for (int i = 0; i < list.Count; i++)
-						array.SetValue(list[i], i);
-					value = array;
-				}
-				// A blank placeholder that the scene replaces is not part of the scene.
-				if (info.GetValue(target) is Component old && old != (value as Component) && Headless.IsPlaceholder(old.gameObject))
-					UnityEngine.Object.DestroyImmediate(old.gameObject);
-				info.SetValue(target, value);
-				return target;
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
-		}
-
-		public static object Get(object target, string field)
-		{
-			for (Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (info != null)
-					return info.GetValue(target);
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
 		}
 
 		public static Text Label(Transform parent, string name, string text)

@@ -10,6 +10,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using static GARVINOR.Games.Gladiabots.Host.SceneTools;
+using static UnityEngine.Inspector;
 
 namespace GARVINOR.Games.Gladiabots.Host
 {

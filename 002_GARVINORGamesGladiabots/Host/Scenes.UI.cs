@@ -5,6 +5,7 @@ using GARVINOR.Plugins.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using static GARVINOR.Games.Gladiabots.Host.SceneTools;
+using static UnityEngine.Inspector;
 
 namespace GARVINOR.Games.Gladiabots.Host
 {

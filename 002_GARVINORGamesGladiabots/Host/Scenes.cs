@@ -17,6 +17,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static GARVINOR.Games.Gladiabots.Host.SceneTools;
+using static UnityEngine.Inspector;
 
 namespace GARVINOR.Games.Gladiabots.Host
 {

@@ -323,7 +323,10 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Calls that method, or sets that field or property, on the object's component that has it.</summary>
+        /// <summary>
+        /// Calls that method, or sets that field or property, on the object's component that has it; with no argument
+        /// and no such method, prints the field or property.
+        /// </summary>
         static bool Send(GameObject go, string member, string[] args)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -350,8 +353,21 @@ namespace UnityEngine
                         if (p != null && p.CanWrite) { p.SetValue(c, Events.UnityEventBase.ConvertArg(args[0], p.PropertyType)); Headless.Step(); return true; }
                     }
                 }
+                if (args.Length == 0 && TryRead(c, member, out object value))
+                {
+                    Console.WriteLine(value is System.Collections.IEnumerable items && !(value is string) ? string.Join(", ", items.Cast<object>()) : value);
+                    return true;
+                }
             }
             throw new PlayerLineException("No " + member + " with " + args.Length + " argument(s) on " + Headless.PathOf(go));
+        }
+
+        /// <summary>Reads a field or property, or one inside it ("colors.normalColor").</summary>
+        static bool TryRead(object target, string path, out object value)
+        {
+            value = target;
+            try { foreach (string part in path.Split('.')) value = value == null ? null : Inspector.Get(value, part); return true; }
+            catch (MissingFieldException) { return false; }
         }
 
         /// <summary>The shown UI: each text with its path, each button and toggle with its state.</summary>

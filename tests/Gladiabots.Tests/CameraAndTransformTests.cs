@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 using static Gladiabots.Tests.Engine;
+using static UnityEngine.Inspector;
 
 namespace Gladiabots.Tests
 {

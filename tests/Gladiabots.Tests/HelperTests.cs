@@ -19,6 +19,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using static Gladiabots.Tests.Engine;
+using static UnityEngine.Inspector;
 
 namespace Gladiabots.Tests
 {

@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Gladiabots.Tests.Engine;
+using static UnityEngine.Inspector;
 
 namespace Gladiabots.Tests
 {

@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static Gladiabots.Tests.Engine;
+using static UnityEngine.Inspector;
 
 namespace Gladiabots.Tests
 {
