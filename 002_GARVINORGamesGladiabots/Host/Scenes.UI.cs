@@ -63,7 +63,6 @@ namespace GARVINOR.Games.Gladiabots.Host
 			AINodeOptionsPanel nodeOptions = Panel<AINodeOptionsPanel>(scene);
 			GameOverPanel gameOver = Panel<GameOverPanel>(scene);
 			TutorialPanel tutorialPanel = Panel<TutorialPanel>(scene);
-			MessagePanel messagePanel = Panel<MessagePanel>(scene);
 			ABQuestionPanel question = Panel<ABQuestionPanel>(scene);
 			TextInputPanel textInput = Panel<TextInputPanel>(scene);
 
@@ -122,9 +121,6 @@ namespace GARVINOR.Games.Gladiabots.Host
 			overlay.sizeDelta = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height) * 2f;
 			overlay.SetAsFirstSibling();
 			Set(tutorialPanel, "instructionsOverlay", overlay);
-			Set(messagePanel, "titleLabel", Label(messagePanel.transform, "Title", ""));
-			Set(messagePanel, "messageLabel", Label(messagePanel.transform, "Message", ""));
-			Button(messagePanel.transform, "OKButton", "OK", messagePanel, "Hide");
 
 			Set(question, "aAnswerLabel", Button(question.transform, "AButton", "", question, "OnAAnswerButtonClick").GetComponentInChildren<Text>());
 			Set(question, "bAnswerLabel", Button(question.transform, "BButton", "", question, "OnBAnswerButtonClick").GetComponentInChildren<Text>());

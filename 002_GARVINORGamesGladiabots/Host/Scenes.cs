@@ -8,7 +8,6 @@ using GARVINOR.Plugins.Camera;
 using GARVINOR.Plugins.DataStorage;
 using GARVINOR.Plugins.DeterministGame;
 using GARVINOR.Plugins.GameObject;
-using GARVINOR.Plugins.Localization;
 using GARVINOR.Plugins.Pooling;
 using GARVINOR.Plugins.UI;
 using Newtonsoft.Json;
@@ -108,7 +107,6 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Add<FeatureLockManager>(systems);
 			Add<ModuleManager>(systems);
 			Set(Add<DebugConsoleCommands>(systems), "resetPlayerURL", Settings.ServerURL + "/reset");
-			Set(Add<LocalizationManager>(systems), "categories", LoadData<LocalizationManager.Category[]>("Localization.json"));
 			BuildModules(systems.GetComponent<ModuleManager>(), scene);
 			BuildAudio(Add<GladiabotsAudioManager>(Node("AudioManager")));
 

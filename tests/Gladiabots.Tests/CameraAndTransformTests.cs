@@ -126,6 +126,12 @@ namespace Gladiabots.Tests
 			Assert.Equal(new Vector3(-3, 0, -5).normalized, forceForward.transform.forward, new Vector3Comparer());
 			Assert.Equal(90f, rotator.transform.eulerAngles.y, 0.5f);
 			Assert.Equal(target.transform.position, sync.transform.position);
+			// Facing an orthographic camera, a billboard is parallel to the view, with the camera's roll.
+			camera.orthographic = true;
+			camera.transform.rotation = Quaternion.Euler(0, 0, 20);
+			Headless.Step();
+			Assert.Equal(camera.transform.up, billboard.transform.up, new Vector3Comparer());
+			Assert.Equal(Vector3.back, billboard.transform.forward, new Vector3Comparer());
 			Input.SetAxis("Mouse ScrollWheel", 20f);
 			Headless.Step();
 			Assert.Equal(5f, zoom.transform.localPosition.z);
