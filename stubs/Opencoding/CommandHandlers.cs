@@ -28,9 +28,6 @@ namespace Opencoding.CommandHandlerSystem
             }
         }
 
-        public static IEnumerable<string> CommandNames => handlers.Keys;
-        public static bool Has(string name) => handlers.ContainsKey(name);
-
         /// <summary>Runs a typed command line; returns false (and says why) when it can't be run.</summary>
         public static bool Execute(string line)
         {

@@ -16,7 +16,6 @@ namespace UnityEngine
         string objectName = "";
 
         public virtual string name { get => objectName; set => objectName = value ?? ""; }
-        public int GetInstanceID() => instanceID;
         public override string ToString() => name + " (" + GetType().Name + ")";
         public override bool Equals(object o) => o is Object other ? this == other : (o == null && destroyed);
         public override int GetHashCode() => instanceID;
@@ -41,15 +40,12 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Headless.Clone(original, null, false, default, default);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Headless.Clone(original, null, true, position, rotation);
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object
             => Headless.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
     }
 
     /// <summary>Art and assets (sprites, materials, meshes, clips): blank, named placeholders.</summary>
     public class Sprite : Object { }
-    public class Texture : Object { public int width, height; }
-    public class Texture2D : Texture { }
     public class Material : Object { public Color color = Color.white; public Material() { } public Material(Material m) { name = m.name; color = m.color; } }
     public class Mesh : Object
     {
@@ -62,8 +58,6 @@ namespace UnityEngine
         public int vertexCount => vertices.Length;
     }
     public class AudioClip : Object { public float length; }
-    public class Font : Object { }
-    public class RuntimeAnimatorController : Object { }
     /// <summary>A data asset; the start fills it from the game's data files.</summary>
     public class ScriptableObject : Object
     {
@@ -151,7 +145,7 @@ namespace UnityEngine
         public static GameObject Find(string name) => Headless.FindByPath(name);
     }
 
-    public struct Scene { public string name; public int buildIndex => Headless.SceneIndex(name); public bool IsValid() => true; }
+    public struct Scene { public string name; public int buildIndex => Headless.SceneIndex(name); }
 
     public class Component : Object
     {
@@ -204,16 +198,12 @@ namespace UnityEngine
     }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public class MonoBehaviour : Behaviour
     {
         internal bool awakened, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<KeyValuePair<string, float>> invokes = new List<KeyValuePair<string, float>>();
-
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -233,11 +223,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (var co in coroutines.ToList()) StopCoroutine(co); }
 
         public void Invoke(string methodName, float time) => invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time));
-        public void CancelInvoke() => invokes.Clear();
-        public void CancelInvoke(string methodName) => invokes.RemoveAll(p => p.Key == methodName);
-        public bool IsInvoking(string methodName) => invokes.Any(p => p.Key == methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -300,7 +285,6 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTfm) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 
         public Transform Find(string path)
         {
@@ -326,7 +310,6 @@ namespace UnityEngine
             set => localRotation = parentTfm == null ? value : Quaternion.Inverse(parentTfm.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
@@ -342,10 +325,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(localRotation) * (inParent - localPosition);
             return new Vector3(localScale.x != 0 ? v.x / localScale.x : 0, localScale.y != 0 ? v.y / localScale.y : 0, localScale.z != 0 ? v.z / localScale.z : 0);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public void Translate(Vector3 t) => localPosition += localRotation * t;
-        public void Translate(Vector3 t, Space space) { if (space == Space.World) position += t; else Translate(t); }
         public void Rotate(Vector3 euler, Space space = Space.Self)
         {
             Quaternion q = Quaternion.Euler(euler);
@@ -356,12 +335,6 @@ namespace UnityEngine
         {
             if (space == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
         public void LookAt(Vector3 worldPosition) { Vector3 d = worldPosition - position; if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d); }
         public void LookAt(Transform target) => LookAt(target.position);
@@ -415,23 +388,6 @@ namespace UnityEngine
                 return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
         }
-        public Vector2 offsetMin { get => anchoredPosition - Vector2.Scale(sizeDelta, pivot); set { } }
-        public Vector2 offsetMax { get => anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); set { } }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 ps = ParentSize;
-            if (axis == Axis.Horizontal) sizeDelta.x = size - ps.x * (anchorMax.x - anchorMin.x);
-            else sizeDelta.y = size - ps.y * (anchorMax.y - anchorMin.y);
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine services and components: attributes, Time, Debug, Application, PlayerPrefs (a JSON
-// file in the folder named by UNITY_PLAYERPREFS_DIR), Screen, SystemInfo, QualitySettings, Input, Camera, Physics,
+// file in the folder named by UNITY_PLAYERPREFS_DIR), Screen, SystemInfo, QualitySettings, Input, Camera,
 // colliders, renderers, Animator, AudioSource, Canvas, WWW/WWWForm (real HTTP POST), SceneManager, Analytics, CrashLog.
 using System;
 using System.Collections.Generic;
@@ -60,7 +60,6 @@ namespace UnityEngine
             Write(LogType.Exception, e.GetType().Name + ": " + e.Message + (where == "" ? "" : " (" + where + ")"), e.StackTrace + "\n");
         }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer }
@@ -77,7 +76,6 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate = -1;
         public static string version = "1.0";
-        public static string persistentDataPath => PlayerPrefs.Folder;
         /// <summary>URLs opened by the game; a headless player only records and prints them.</summary>
         public static readonly List<string> OpenedURLs = new List<string>();
         public static void OpenURL(string url) { OpenedURLs.Add(url); Console.WriteLine("[OpenURL] " + url); }
@@ -101,8 +99,6 @@ namespace UnityEngine
         }
         internal static void Reload() { values = null; }
         public static void Save() { Directory.CreateDirectory(Folder); File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values)); }
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Values[key] = (long)value; Save(); }
         public static void SetFloat(string key, float value) { Values[key] = (double)value; Save(); }
@@ -117,7 +113,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1280, height = 720;
-        public static float dpi = 96f;
         public static bool fullScreen;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
     }
@@ -139,8 +134,7 @@ namespace UnityEngine
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => level = Mathf.Clamp(index, 0, names.Length - 1);
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch { public int fingerId; public Vector2 position, deltaPosition; public TouchPhase phase; public int tapCount; }
+    public struct Touch { public Vector2 position; }
 
     public enum KeyCode
     {
@@ -158,12 +152,7 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition;
-        public static Vector2 mouseScrollDelta => new Vector2(0, GetAxis("Mouse ScrollWheel"));
-        public static bool multiTouchEnabled = true;
-        public static bool mousePresent = true;
         public static readonly List<Touch> touchList = new List<Touch>();
-        static readonly HashSet<int> buttons = new HashSet<int>();
-        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static readonly Dictionary<object, int> downFrames = new Dictionary<object, int>(), upFrames = new Dictionary<object, int>();
         static readonly Dictionary<string, KeyValuePair<int, float>> axes = new Dictionary<string, KeyValuePair<int, float>>();
 
@@ -173,24 +162,15 @@ namespace UnityEngine
         public static int touchCount => touchList.Count;
         public static Touch GetTouch(int i) => touchList[i];
         public static Touch[] touches => touchList.ToArray();
-        public static bool GetMouseButton(int b) => buttons.Contains(b);
         public static bool GetMouseButtonDown(int b) => At(downFrames, b);
         public static bool GetMouseButtonUp(int b) => At(upFrames, b);
-        public static bool GetKey(KeyCode k) => keys.Contains(k);
         public static bool GetKeyDown(KeyCode k) => At(downFrames, k);
-        public static bool GetKeyUp(KeyCode k) => At(upFrames, k);
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) && v.Key == Time.frameCount ? v.Value : 0f;
 
-        public static void SetMouseButton(int b, bool down)
-        {
-            if (down) { buttons.Add(b); downFrames[b] = NextFrame; } else { buttons.Remove(b); upFrames[b] = NextFrame; }
-        }
-        public static void SetKey(KeyCode k, bool down)
-        {
-            if (down) { keys.Add(k); downFrames[k] = NextFrame; } else { keys.Remove(k); upFrames[k] = NextFrame; }
-        }
+        public static void SetMouseButton(int b, bool down) => (down ? downFrames : upFrames)[b] = NextFrame;
+        public static void SetKey(KeyCode k, bool down) => (down ? downFrames : upFrames)[k] = NextFrame;
         public static void SetAxis(string name, float value) => axes[name] = new KeyValuePair<int, float>(NextFrame, value);
-        internal static void Reset() { buttons.Clear(); keys.Clear(); touchList.Clear(); downFrames.Clear(); upFrames.Clear(); axes.Clear(); mousePosition = Vector3.zero; }
+        internal static void Reset() { touchList.Clear(); downFrames.Clear(); upFrames.Clear(); axes.Clear(); mousePosition = Vector3.zero; }
     }
 
     public struct LayerMask
@@ -200,24 +180,12 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Array.IndexOf(layerNames, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < layerNames.Length ? layerNames[layer] : "";
-    }
-
-    public struct Bounds
-    {
-        public Vector3 center, extents;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size => extents * 2f;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-        public void Encapsulate(Vector3 p) { Vector3 mn = Vector3.Min(min, p), mx = Vector3.Max(max, p); center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
     }
 
     /// <summary>A pinhole camera: projects world points on a Screen.width × Screen.height image.</summary>
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f;
+        public float fieldOfView = 60f, orthographicSize = 5f;
         public bool orthographic;
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
         float Scale => orthographic ? Screen.height / (2f * orthographicSize) : Screen.height / (2f * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad));
@@ -233,7 +201,6 @@ namespace UnityEngine
             if (orthographic) return new Ray(transform.position + transform.rotation * new Vector3(x, y, 0), transform.forward);
             return new Ray(transform.position, transform.rotation * new Vector3(x, y, 1f));
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ScreenPointToRay(s).GetPoint(s.z);
     }
 
     public struct RaycastHit
@@ -245,10 +212,8 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         /// <summary>Where a ray first meets this collider, as its shape defines.</summary>
         internal virtual bool Intersect(Ray ray, out float distance) { distance = 0; return false; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
         public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             bool found = Intersect(ray, out float d) && d <= maxDistance;
@@ -275,62 +240,22 @@ namespace UnityEngine
             return tmax >= tmin && tmax >= 0;
         }
     }
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero; public float radius = 0.5f;
-        internal override bool Intersect(Ray ray, out float distance)
-        {
-            Vector3 c = transform.TransformPoint(center); float r = radius * transform.lossyScale.x;
-            Vector3 oc = ray.origin - c; float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r, disc = b * b - q;
-            distance = -b - Mathf.Sqrt(Mathf.Max(disc, 0)); if (distance < 0) distance = -b + Mathf.Sqrt(Mathf.Max(disc, 0));
-            return disc >= 0 && distance >= 0;
-        }
-    }
-    public class CapsuleCollider : SphereCollider { public float height = 2f; }
-    public class MeshCollider : BoxCollider { }
-
-    public static class Physics
-    {
-        public const int DefaultRaycastLayers = -5;
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            hit = default;
-            float best = maxDistance; bool found = false;
-            foreach (var col in Object.FindObjectsOfType<Collider>())
-            {
-                if (!col.enabled || (layerMask & (1 << col.gameObject.layer)) == 0) continue;
-                if (col.Intersect(ray, out float d) && d <= best)
-                {
-                    best = d; found = true;
-                    hit = new RaycastHit { collider = col, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
-                }
-            }
-            return found;
-        }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out _, maxDistance, layerMask);
-    }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial;
-        public Material[] materials = new Material[0];
-        public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class MeshFilter : Component { public Mesh mesh = new Mesh(); public Mesh sharedMesh; }
+    public class MeshFilter : Component { public Mesh mesh = new Mesh(); }
     public class LineRenderer : Renderer
     {
         public Vector3[] positions = new Vector3[2];
         public Color startColor = Color.white, endColor = Color.white;
-        public int positionCount { get => positions.Length; set => Array.Resize(ref positions, value); }
         public void SetPosition(int index, Vector3 p) => positions[index] = p;
-        public Vector3 GetPosition(int index) => positions[index];
         public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
     }
-    public class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; public float range = 10f; }
+    public class Light : Behaviour { public Color color = Color.white; }
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
@@ -342,14 +267,12 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
-        public RuntimeAnimatorController runtimeAnimatorController;
         public bool isInitialized => gameObject != null && gameObject.activeInHierarchy;
         public float speed = 1f;
         public void SetBool(string name, bool v) => Parameters[name] = v;
         public void SetFloat(string name, float v) => Parameters[name] = v;
         public void SetInteger(string name, int v) => Parameters[name] = v;
         public void SetTrigger(string name) => Parameters[name] = true;
-        public void ResetTrigger(string name) => Parameters.Remove(name);
         public bool GetBool(string name) => Parameters.TryGetValue(name, out object v) && v is bool b && b;
         public float GetFloat(string name) => Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public int GetInteger(string name) => Parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
@@ -359,8 +282,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool loop, playOnAwake, mute;
+        public float pitch = 1f;
+        public bool loop;
         float endTime = -1f;
         public bool isPlaying => endTime >= 0 && (loop || Time.unscaledTime < endTime);
         public void Play()
@@ -368,19 +291,12 @@ namespace UnityEngine
             endTime = Time.unscaledTime + (clip != null ? clip.length : 0f);
             Console.WriteLine("[Audio] " + name + ": " + (clip != null ? clip.name : "no clip") + (loop ? " (loop)" : ""));
         }
-        public void PlayOneShot(AudioClip c) { endTime = Time.unscaledTime + (c != null ? c.length : 0f); }
         public void Stop() { endTime = -1f; }
-        public void Pause() { endTime = -1f; }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Canvas : Behaviour
     {
         public float scaleFactor = 1f;
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
     }
     public class CanvasGroup : Behaviour { public float alpha = 1f; public bool interactable = true, blocksRaycasts = true; }
 
@@ -440,7 +356,6 @@ namespace UnityEngine.Serialization
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
     /// <summary>Scenes are builders registered by the start (Headless.RegisterScene).</summary>
     public static class SceneManager
     {

@@ -14,11 +14,8 @@ namespace UnityEngine
     {
         /// <summary>Seconds of unscaled time each frame advances.</summary>
         public static float FrameStep = 1f / 60f;
-        public static int FrameCount { get; private set; }
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; internal set; }
-        /// <summary>Exceptions thrown by game code during messages and coroutines, as Unity logs them.</summary>
-        public static readonly List<Exception> Exceptions = new List<Exception>();
 
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -36,7 +33,7 @@ namespace UnityEngine
             foreach (var go in roots.ToList()) DestroyNow(go);
             roots.Clear(); behaviours.Clear(); pendingAwake.Clear(); destroyQueue.Clear(); sceneBuilders.Clear();
             buildDepth = 0; pendingScene = null; pendingSceneOperation = null; activeScene = "";
-            QuitRequested = false; FrameCount = 0; Exceptions.Clear(); Application.isMobilePlatform = false;
+            QuitRequested = false; Application.isMobilePlatform = false;
             Time.Reset(); Input.Reset(); PlayerPrefs.Reload();
             EventSystems.EventSystem.current = null;
         }
@@ -67,7 +64,6 @@ namespace UnityEngine
         }
 
         public static IEnumerable<GameObject> AllObjects() => roots.ToList().SelectMany(r => r.transform.SelfAndDescendants(true)).Select(t => t.gameObject);
-        public static IReadOnlyList<GameObject> Roots => roots;
         internal static void Register(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
         internal static void Unroot(GameObject go) => roots.Remove(go);
         internal static int RootIndex(GameObject go) => roots.IndexOf(go);
@@ -180,13 +176,7 @@ namespace UnityEngine
                 if (result is IEnumerator routine && c is MonoBehaviour mb) mb.StartCoroutine(routine);
                 return result;
             }
-            catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
-        }
-
-        internal static void LogException(Exception e)
-        {
-            Exceptions.Add(e);
-            Debug.LogException(e);
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
         }
 
         #endregion
@@ -199,7 +189,6 @@ namespace UnityEngine
             FlushPending();
             WWW.AwaitPending(FrameStep);
             Time.Advance(FrameStep);
-            FrameCount++;
             foreach (var mb in behaviours.ToList())
             {
                 if (mb.destroyed || !mb.awakened || mb.started || !mb.isActiveAndEnabled) continue;
@@ -269,7 +258,7 @@ namespace UnityEngine
                 IEnumerator top = co.stack.Peek();
                 bool moved;
                 try { moved = top.MoveNext(); }
-                catch (Exception e) { LogException(e); Finish(co); return; }
+                catch (Exception e) { Debug.LogException(e); Finish(co); return; }
                 if (!moved)
                 {
                     co.stack.Pop();
@@ -485,6 +474,5 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation = true;
     }
 }

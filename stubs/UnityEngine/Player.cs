@@ -150,14 +150,13 @@ namespace UnityEngine
             foreach (T handler in Handlers<T>(go))
             {
                 try { call(handler); }
-                catch (Exception e) { Headless.LogException(e); }
+                catch (Exception e) { Debug.LogException(e); }
             }
         }
 
         static PointerEventData NewPointer(GameObject over, Vector2 position) => new PointerEventData(EventSystem.current)
         {
-            button = PointerEventData.InputButton.Left, position = position, pressPosition = position, pointerEnter = over,
-            clickTime = Time.unscaledTime, pointerId = -1,
+            button = PointerEventData.InputButton.Left, position = position, pointerEnter = over,
         };
 
         static void Over(GameObject go, Vector2 position)
@@ -214,7 +213,7 @@ namespace UnityEngine
                 GameObject press = Handler<IPointerDownHandler>(go);
                 Run<IPointerDownHandler>(press, h => h.OnPointerDown(data));
                 press = press ?? Handler<IPointerClickHandler>(go);
-                data.pointerPress = data.rawPointerPress = press;
+                data.pointerPress = press;
                 Press(hold);
                 Input.SetMouseButton(0, false);
                 Run<IPointerUpHandler>(press, h => h.OnPointerUp(data));
@@ -300,9 +299,6 @@ namespace UnityEngine
             Vector2 position = over != null ? ScreenPosition(over) : (Vector2)Input.mousePosition;
             Over(over, position);
             Input.SetAxis("Mouse ScrollWheel", delta);
-            var data = NewPointer(over, position);
-            data.scrollDelta = new Vector2(0, delta);
-            Run<IScrollHandler>(Handler<IScrollHandler>(over), h => h.OnScroll(data));
             Headless.Step();
             Over(hovered, position);
             return true;
@@ -340,7 +336,7 @@ namespace UnityEngine
                         object[] values = m.GetParameters().Select((p, i) => Events.UnityEventBase.ConvertArg(args[i], p.ParameterType)).ToArray();
                         object result;
                         try { result = m.Invoke(c, values); }
-                        catch (TargetInvocationException e) { Headless.LogException(e.InnerException); return false; }
+                        catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return false; }
                         if (m.ReturnType != typeof(void)) Console.WriteLine(result);
                         Headless.Step();
                         return true;
