@@ -1,5 +1,9 @@
 // What a scene file does in the editor: create objects, add components and set their serialized fields.
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using GARVINOR.Plugins.DeterministGame;
 using GARVINOR.Plugins.UI;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -38,6 +42,22 @@ namespace GARVINOR.Games.Gladiabots.Host
 		public static T Add<T>(GameObject go) where T : Component
 		{
 			return go.AddComponent<T>();
+		}
+
+		/// <summary>DeterministGame's entity viewer prefabs, keyed by entity class name (its private EntityViewerPfb pairs).</summary>
+		public static void SetEntityViewerPfbs(DeterministGame game, IDictionary<string, GameObject> prefabs)
+		{
+			Type pairType = typeof(DeterministGame).GetNestedType("EntityViewerPfb", BindingFlags.NonPublic);
+			Array pairs = Array.CreateInstance(pairType, prefabs.Count);
+			int i = 0;
+			foreach (var prefab in prefabs)
+			{
+				object pair = Activator.CreateInstance(pairType);
+				pairType.GetField("entityType").SetValue(pair, prefab.Key);
+				pairType.GetField("prefab").SetValue(pair, prefab.Value);
+				pairs.SetValue(pair, i++);
+			}
+			Set(game, "entityViewerPfbs", pairs);
 		}
 
 		public static Text Label(Transform parent, string name, string text)

@@ -38,7 +38,6 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Shipped(Manager<DefaultTutorialPlayerAIStorageManager>(managers), "TutorialAIs.json");
 			Shipped(Manager<CPUAIStorageManager>(managers), "CPUAIs.json");
 			Shipped(Manager<DefaultPlayerBlueprintStorageManager>(managers), "DefaultBlueprints.json");
-			Shipped(Manager<CPUBlueprintStorageManager>(managers), "CPUBlueprints.json");
 			Shipped(Manager<TutorialMissionStorageManager>(managers), "TutorialMissions.json");
 			Shipped(Manager<OfflineGameMissionStorageManager>(managers), "OfflineMissions.json");
 			Shipped(Manager<TestMissionStorageManager>(managers), "TestMissions.json");
@@ -249,18 +248,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			Set(game, "entityViewersParentTfm", gameViewer);
 			Set(game, "aiDebugger", scene.Canvas.Find("GameScreen/AIDebugger").GetComponent<AIViewer>());
 
-			Type pairType = typeof(DeterministGame).GetNestedType("EntityViewerPfb", System.Reflection.BindingFlags.NonPublic);
-			var pairs = new List<object>();
-			foreach (var viewer in scene.ViewerPfbs)
-			{
-				object pair = Activator.CreateInstance(pairType);
-				pairType.GetField("entityType").SetValue(pair, viewer.Key);
-				pairType.GetField("prefab").SetValue(pair, viewer.Value);
-				pairs.Add(pair);
-			}
-			Array array = Array.CreateInstance(pairType, pairs.Count);
-			for (int i = 0; i < pairs.Count; i++) array.SetValue(pairs[i], i);
-			Set(game, "entityViewerPfbs", array);
+			SetEntityViewerPfbs(game, scene.ViewerPfbs);
 		}
 
 		#endregion

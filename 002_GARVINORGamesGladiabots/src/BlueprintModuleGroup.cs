@@ -16,14 +16,9 @@ namespace GARVINOR.Games.Gladiabots
 
 		/// <summary>A module enum: one toggle per value, in order.</summary>
 		protected BlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
-			: this(component, (T_MODULE[])System.Enum.GetValues(typeof(T_MODULE)), onModuleSelected)
-		{
-		}
-
-		protected BlueprintModuleGroup(BlueprintModuleGroupComponent component, IList<T_MODULE> modules, OnModuleSelectedHandler onModuleSelected)
 		{
 			this.component = component;
-			this.modules = modules;
+			this.modules = (T_MODULE[])System.Enum.GetValues(typeof(T_MODULE));
 
 			for (int i = 0; i < component.ModuleToggles.Length && i < modules.Count; i++)
 			{
@@ -71,10 +66,8 @@ namespace GARVINOR.Games.Gladiabots
 			: base(component, onModuleSelected) { }
 	}
 
-	/// <summary>The AI slot: one toggle per AI of the player.</summary>
-	public class AIBlueprintModuleGroup : BlueprintModuleGroup<AI>
+	/// <summary>The AI slot: the blueprints screen holds a field of it, which nothing fills.</summary>
+	public class AIBlueprintModuleGroup
 	{
-		public AIBlueprintModuleGroup(BlueprintModuleGroupComponent component, OnModuleSelectedHandler onModuleSelected)
-			: base(component, GladiabotsGame.Instance.GetAIs(), onModuleSelected) { }
 	}
 }

@@ -150,7 +150,7 @@ namespace GARVINOR.Games.Gladiabots
 			Face(target - Position);
 			if (Vector3L.Distance(Position, target) <= approach)
 				return true;
-			long speed = HasBall() ? Config.WithBallmoveSpeed : Config.MoveSpeed;
+			long speed = GetMoveSpeed();
 			signedMoveSpeed = speed;
 			return Vector3L.MoveToPosition(ref Position, target, speed, timeDelta, approach);
 		}
@@ -161,12 +161,17 @@ namespace GARVINOR.Games.Gladiabots
 			Vector3L away = Position - threat;
 			if (away == Vector3L.zero)
 				away = -forward;
-			long speed = HasBall() ? Config.WithBallmoveSpeed : Config.MoveSpeed;
+			long speed = GetMoveSpeed();
 			long step = speed * timeDelta / 1000;
 			Vector3L destination = Position + away.WithMagnitude(step);
 			Vector3L.MoveToPosition(ref Position, destination, speed, timeDelta, 0);
 			signedMoveSpeed = -speed;
 			Face(-away);
+		}
+
+		private long GetMoveSpeed()
+		{
+			return HasBall() ? Config.WithBallmoveSpeed : Config.MoveSpeed;
 		}
 
 		private void Face(Vector3L direction)
@@ -211,9 +216,9 @@ namespace GARVINOR.Games.Gladiabots
 
 		private void Fire(Bot target)
 		{
-			long distance = Vector3L.Distance(Position, target.Position);
-			int precision = distance <= Config.ShortRange ? Config.ShortRangeAttackPrecision
-				: distance <= Config.MediumRange ? Config.MediumRangeAttackPrecision
+			AINodeTargetFilter band = GetRangeBand(target);
+			int precision = band == AINodeTargetFilter.ShortRange ? Config.ShortRangeAttackPrecision
+				: band == AINodeTargetFilter.MediumRange ? Config.MediumRangeAttackPrecision
 				: Config.LongRangeAttackPrecision;
 			bool hit = Game.RollDice(precision, 100);
 

@@ -52,7 +52,7 @@ namespace Gladiabots.Tests
 			Assert.Contains(6, PlayerAI.GetRootNode().OutputIDs);
 			Assert.Contains("\"ID\":6", SavedAIs);
 			game.Do("wait 2");
-			Assert.Contains("\"ID\":6", game.Server.Answer("/PlayerAIs/Pull", Form("id", SystemInfo.deviceUniqueIdentifier)));
+			Assert.Contains("\"ID\":6", game.Server.Answer("/PlayerAIs/Pull", Game.Form("id", SystemInfo.deviceUniqueIdentifier)));
 
 			// Cancel adds nothing; an action that doesn't fit the target mends the target.
 			game.Do("drag AINodeViewer_0/Outputs/#-1 900 300", "click AINodeTypeListPanel/CancelButton");
@@ -150,11 +150,6 @@ namespace Gladiabots.Tests
 			// Without a test mission, Test AI returns to the previous screen.
 			game.Do("click TestAIButton");
 			Assert.True(game.Shown("Canvas/MainMenuScreen"));
-		}
-
-		private static System.Collections.Specialized.NameValueCollection Form(string key, string value)
-		{
-			return new System.Collections.Specialized.NameValueCollection { { key, value } };
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using GameServer;
 using GARVINOR.Games.Gladiabots;
 using UnityEngine;
@@ -15,13 +14,6 @@ namespace Gladiabots.Tests
 			var logs = new List<string>();
 			Application.logMessageReceived += (message, stack, type) => logs.Add(message);
 			return logs;
-		}
-
-		private static NameValueCollection Form(params string[] pairs)
-		{
-			var form = new NameValueCollection();
-			for (int i = 0; i < pairs.Length; i += 2) form.Add(pairs[i], pairs[i + 1]);
-			return form;
 		}
 
 		private static string Id => SystemInfo.deviceUniqueIdentifier;
@@ -75,10 +67,10 @@ namespace Gladiabots.Tests
 		{
 			using var game = new Game();
 			game.Do("wait 2");
-			Assert.NotEqual("OK0|", game.Server.Answer("/PlayerAIs/Pull", Form("id", Id)));
+			Assert.NotEqual("OK0|", game.Server.Answer("/PlayerAIs/Pull", Game.Form("id", Id)));
 			game.Do("ResetPlayerData", "wait 0.5");
-			Assert.Equal("OK0|", game.Server.Answer("/PlayerAIs/Pull", Form("id", Id)));
-			Assert.Equal("OK0|", game.Server.Answer("/PlayerStats/Pull", Form("id", Id)));
+			Assert.Equal("OK0|", game.Server.Answer("/PlayerAIs/Pull", Game.Form("id", Id)));
+			Assert.Equal("OK0|", game.Server.Answer("/PlayerStats/Pull", Game.Form("id", Id)));
 			Assert.Equal("", PlayerPrefs.GetString("PlayerAIs_v1"));
 		}
 
@@ -106,19 +98,19 @@ namespace Gladiabots.Tests
 			using (var game = new Game(server, prefs))
 			{
 				game.Do("wait 2");
-				Assert.Contains("\"Name\":\"Local\"", server.Answer("/PlayerAIs/Pull", Form("id", Id)));
+				Assert.Contains("\"Name\":\"Local\"", server.Answer("/PlayerAIs/Pull", Game.Form("id", Id)));
 			}
 
 			// Another device pushed a newer version: the next boot takes it.
-			string pulled = server.Answer("/PlayerAIs/Pull", Form("id", Id));
+			string pulled = server.Answer("/PlayerAIs/Pull", Game.Form("id", Id));
 			int version = int.Parse(pulled.Substring(2, pulled.IndexOf('|') - 2));
-			Assert.Equal("OK", server.Answer("/PlayerAIs/Push", Form("id", Id, "version", (version + 1).ToString(), "data", "[{\"Name\":\"From elsewhere\",\"Nodes\":[]}]")));
+			Assert.Equal("OK", server.Answer("/PlayerAIs/Push", Game.Form("id", Id, "version", (version + 1).ToString(), "data", "[{\"Name\":\"From elsewhere\",\"Nodes\":[]}]")));
 			using (var game = new Game(server, prefs))
 			{
 				game.Do("wait 2");
 				Assert.Equal("From elsewhere", PlayerAIStorageManager.Instance.GetObjects()[0].Name);
 				// Taken and saved back: the server's version is now the local one less one.
-				string now = server.Answer("/PlayerAIs/Pull", Form("id", Id));
+				string now = server.Answer("/PlayerAIs/Pull", Game.Form("id", Id));
 				Assert.StartsWith("OK" + (PlayerPrefs.GetInt("PlayerAIs_Version_v1") - 1) + "|[{\"Nodes\":[],\"Name\":\"From elsewhere\"}]", now);
 			}
 		}
@@ -136,11 +128,11 @@ namespace Gladiabots.Tests
 			ai.Save();
 			Assert.Contains(logs, l => l.EndsWith("Already pushing player data, push delayed!"));
 			game.Do("wait 2");
-			Assert.Contains("\"Name\":\"Second\"", game.Server.Answer("/PlayerAIs/Pull", Form("id", Id)));
+			Assert.Contains("\"Name\":\"Second\"", game.Server.Answer("/PlayerAIs/Pull", Game.Form("id", Id)));
 			int localVersion = PlayerPrefs.GetInt("PlayerAIs_Version_v1");
 
 			// The server moved on meanwhile: the push is refused and the data reloaded from the server.
-			Assert.Equal("OK", game.Server.Answer("/PlayerAIs/Push", Form("id", Id, "version", localVersion.ToString(), "data", "[{\"Name\":\"Newer\",\"Nodes\":[]}]")));
+			Assert.Equal("OK", game.Server.Answer("/PlayerAIs/Push", Game.Form("id", Id, "version", localVersion.ToString(), "data", "[{\"Name\":\"Newer\",\"Nodes\":[]}]")));
 			ai.Name = "Third";
 			ai.Save();
 			game.Do("wait 1");

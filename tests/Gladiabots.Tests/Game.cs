@@ -1,6 +1,7 @@
 // Builds and boots the program through the start's own scene builders, against the player-data server
 // stand-in on a free port, with its own PlayerPrefs folder; then drives it with the player's typed lines.
 using System;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using GameServer;
@@ -49,6 +50,14 @@ namespace Gladiabots.Tests
 		{
 			GameObject go = Headless.FindByPath(path);
 			return go != null && HeadlessPlayer.IsShown(go);
+		}
+
+		/// <summary>A form of name and value pairs, as the game posts to the player-data server.</summary>
+		public static NameValueCollection Form(params string[] pairs)
+		{
+			var form = new NameValueCollection();
+			for (int i = 0; i < pairs.Length; i += 2) form.Add(pairs[i], pairs[i + 1]);
+			return form;
 		}
 
 		public void Dispose()

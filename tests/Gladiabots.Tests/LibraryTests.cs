@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GARVINOR.Games.Gladiabots;
+using GARVINOR.Games.Gladiabots.Host;
 using GARVINOR.Plugins.DataStorage;
 using GARVINOR.Plugins.DeterministGame;
 using GARVINOR.Plugins.Persistence;
@@ -146,13 +147,7 @@ namespace Gladiabots.Tests
 				Set(game, "maxTurnPerFrame", maxTurnPerFrame);
 				Set(game, "initSeed", 42);
 				Set(game, "entityViewersParentTfm", new GameObject("Viewers").transform);
-				System.Type pairType = typeof(DeterministGame).GetNestedType("EntityViewerPfb", System.Reflection.BindingFlags.NonPublic);
-				object pair = System.Activator.CreateInstance(pairType);
-				pairType.GetField("entityType").SetValue(pair, "TestEntity");
-				pairType.GetField("prefab").SetValue(pair, viewerPfb);
-				System.Array pairs = System.Array.CreateInstance(pairType, 1);
-				pairs.SetValue(pair, 0);
-				Set(game, "entityViewerPfbs", pairs);
+				SceneTools.SetEntityViewerPfbs(game, new Dictionary<string, GameObject> { { "TestEntity", viewerPfb } });
 				if (savedActions != null)
 				{
 					Save save = new GameObject("Save").AddComponent<Save>();

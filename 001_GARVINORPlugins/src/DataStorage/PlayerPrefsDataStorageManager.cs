@@ -14,10 +14,6 @@ namespace GARVINOR.Plugins.DataStorage
 		[SerializeField]
 		protected int serializationVersion;
 
-		public PlayerPrefsDataStorageManager()
-		{
-		}
-
 		private string GetObjectsPlayerPrefKey()
 		{
 			return string.Format("{0}_v{1}", storagePlayerPrefKey, serializationVersion);

@@ -12,10 +12,6 @@ namespace GARVINOR.Plugins.DataStorage
 		[TextArea]
 		protected string objectsSerial;
 
-		public ScriptableObjectFieldDataStorageManager()
-		{
-		}
-
 		protected override string ReadObjectsSerial()
 		{
 			return objectsSerial;

@@ -77,8 +77,6 @@ namespace GARVINOR.Plugins.Vector
 		public static Vector3L operator +(Vector3L a, Vector3L b) { return new Vector3L(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3L operator -(Vector3L a, Vector3L b) { return new Vector3L(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3L operator -(Vector3L a) { return new Vector3L(-a.x, -a.y, -a.z); }
-		public static Vector3L operator *(Vector3L a, long d) { return new Vector3L(a.x * d, a.y * d, a.z * d); }
-		public static Vector3L operator /(Vector3L a, long d) { return new Vector3L(a.x / d, a.y / d, a.z / d); }
 		public static bool operator ==(Vector3L a, Vector3L b) { return a.x == b.x && a.y == b.y && a.z == b.z; }
 		public static bool operator !=(Vector3L a, Vector3L b) { return !(a == b); }
 
