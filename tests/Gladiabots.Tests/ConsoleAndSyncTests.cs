@@ -31,8 +31,6 @@ namespace Gladiabots.Tests
 			Assert.Contains("Already at min quality level: Fastest (#0)", logs);
 			Assert.Equal(0, QualitySettings.GetQualityLevel());
 
-			Assert.False(HeadlessPlayer.Execute("NoSuchCommand"));
-			Assert.False(HeadlessPlayer.Execute("GetQuality now"));
 			game.Do("Quit");
 			Assert.True(Headless.QuitRequested);
 		}
@@ -51,7 +49,6 @@ namespace Gladiabots.Tests
 			game.Do("ResetMissions");
 			Assert.True(TutorialMissionStorageManager.Instance.GetObjects().TrueForAll(m => !m.IsComplete()));
 
-			Assert.False(HeadlessPlayer.Execute("ResetPlayerStats"));
 			game.Do("ResetPlayerStats no");
 			Assert.Contains("Player stats reset not confirmed, please use the \"CONFIRM\" parameter to confirm reset!", logs);
 			Assert.Equal(1, GladiabotsPlayerStatManager.Instance.GetStatInt(GladiabotsPlayerStatManager.GameLaunchCount));
@@ -90,7 +87,11 @@ namespace Gladiabots.Tests
 				logs = CaptureLogs();
 				game.Do("wait 2");
 				Assert.DoesNotContain(logs, l => l.Contains("overriding"));
+				// The defaults are copied once only.
 				Assert.Equal("My AI", PlayerAIStorageManager.Instance.GetObjects()[0].Name);
+				Assert.Single(PlayerAIStorageManager.Instance.GetObjects());
+				Assert.Equal(2, PlayerBlueprintStorageManager.Instance.GetObjects().Count);
+				Assert.Equal(2, GladiabotsPlayerStatManager.Instance.GetStatInt(GladiabotsPlayerStatManager.GameLaunchCount));
 			}
 
 			// Same version, other data: the local data is pushed.

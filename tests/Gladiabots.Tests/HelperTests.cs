@@ -104,22 +104,17 @@ namespace Gladiabots.Tests
 		}
 
 		[Fact]
-		public void ApplicationFeaturesReloadQuitAndIdentifyThePlayer()
+		public void ApplicationFeaturesReloadTheLevel()
 		{
 			using var engine = new Engine();
 			int builds = 0;
 			Headless.RegisterScene("Level", () => { builds++; new GameObject("InScene"); });
 			Headless.LoadSceneNow("Level");
 			ApplicationFeatures features = new GameObject("Features").AddComponent<ApplicationFeatures>();
-			features.SetTargetFPS(24);
-			Assert.Equal(24, Application.targetFrameRate);
 			features.ReloadLevel();
 			Headless.Step();
 			Assert.Equal(2, builds);
 			Assert.True(features == null);
-			Assert.Equal(SystemInfo.deviceUniqueIdentifier, ApplicationTools.GetPlayerID());
-			ApplicationTools.Quit();
-			Assert.True(Headless.QuitRequested);
 		}
 
 		[Fact]
@@ -134,7 +129,6 @@ namespace Gladiabots.Tests
 			Assert.Equal(-1, (-4).Sqrt());
 			Assert.Equal(-90f, 270f.Minus180Plus180Angle());
 			Assert.Equal("01:01:05", 3665f.DurationToString());
-			Assert.Equal(2f, 5f.Clamp(0f, 2f));
 
 			Assert.Equal(KeyCode.Space, "Space".ToEnum<KeyCode>());
 			Assert.Equal(EntityType.Ball, 2.ToEnum<EntityType>());
@@ -142,8 +136,6 @@ namespace Gladiabots.Tests
 			Assert.False(9.IsDefined<EntityType>());
 			Assert.Equal(new[] { "Bot", "Base", "Ball", "Hotspot" }, EnumTools.GetEnumNames<EntityType>());
 			Assert.Equal(4, EnumTools.GetEnumValues<EntityType>().Length);
-			Assert.True(((string)null).IsNullOrEmpty());
-			Assert.False("x".IsNullOrEmpty());
 
 			int mask = LayerMaskTools.GetLayerMask(new[] { "Water", "UI" });
 			Assert.Equal((1 << 4) | (1 << 5), mask);

@@ -146,45 +146,45 @@ namespace Gladiabots.Tests
 		}
 
 		[Fact]
-		public void ABotGrabsTheBallAndScoresItAtItsBase()
+		public void ABotGrabsTheBallAndScoresItAtItsBaseAndTheBestScoreWins()
 		{
 			using var game = new Game();
 			AI ai = Ai(Root(1, 3), If(1, AC.HasBall, AT.Self, new[] { 2 }), Act(2, AN.ScoreTo, AT.AllyBase, AS.Any), Act(3, AN.Grab, AT.Ball));
-			Load(ai, null, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Base, 1, 0, -8000), At(ET.Ball, 0, 0, 0), At(ET.Base, 2, 0, 8000) });
+			Load(ai, null, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Base, 1, 0, -8000), At(ET.Ball, 0, 0, 0), At(ET.Base, 2, 0, 8000), At(ET.Bot, 2, 9000, 9000) }, VC.BestScore, 10000);
 
 			Play(2.5f);
 			Assert.True(Bot(1).HasBall());
 			Play(4f);
 			Assert.Equal(1, GladiabotsGame.Instance.GetPlayerScore(1));
+			Headless.Wait(4f);
+			Assert.Equal("VICTORY", game.Text("Canvas/GameOverPanel/titleLabel"));
 		}
 
 		[Fact]
-		public void AHotspotBelongsToTheOnlyPlayerOnIt()
+		public void AHotspotBelongsToTheOnlyPlayerOnItAndItsOwnerDominates()
 		{
 			AI capture = Ai(Root(1), Act(1, AN.Capture, AT.Hotspot));
 			foreach (bool contested in new[] { false, true })
 			{
 				using var game = new Game();
-				Load(capture, null, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Hotspot, 0, 0, 0), At(ET.Bot, 2, contested ? 0 : 9000, contested ? 500 : 9000) });
+				Load(capture, null, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Hotspot, 0, 0, 0), At(ET.Bot, 2, contested ? 0 : 9000, contested ? 500 : 9000) }, VC.Domination, 10000);
 				Play(3f);
 				// The enemy bot standing on it took it first; a contested hotspot stays with its owner.
 				Assert.Equal(contested ? 2 : 1, One<Hotspot>().OwnerPlayerID);
+				Headless.Wait(7.5f);
+				Assert.Equal(contested ? "DEFEAT" : "VICTORY", game.Text("Canvas/GameOverPanel/titleLabel"));
 			}
 		}
 
 		[Fact]
 		public void TheMatchEndsAsItsVictoryConditionSays()
 		{
-			AI grabAndScore = Ai(Root(1, 3), If(1, AC.HasBall, AT.Self, new[] { 2 }), Act(2, AN.ScoreTo, AT.AllyBase, AS.Any), Act(3, AN.Grab, AT.Ball));
 			AI attack = Ai(Root(1, 2), Act(1, AN.Attack, AT.Enemy), Act(2, AN.MoveToward, AT.Enemy));
-			AI capture = Ai(Root(1), Act(1, AN.Capture, AT.Hotspot));
 			var cases = new (VC condition, AI ai, Map.EntityData[] map, float seconds, string title)[]
 			{
-				(VC.BestScore, grabAndScore, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Base, 1, 0, -8000), At(ET.Ball, 0, 0, 0), At(ET.Base, 2, 0, 8000), At(ET.Bot, 2, 9000, 9000) }, 10.5f, "VICTORY"),
 				(VC.BestScore, Idle, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Base, 1, 0, -8000), At(ET.Base, 2, 0, 8000), At(ET.Bot, 2, 9000, 9000) }, 10.5f, "DEFEAT"),
 				(VC.Elimination, Idle, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Bot, 2, 9000, 9000) }, 10.5f, "DEFEAT"),
 				(VC.Elimination, attack, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Bot, 2, 0, 0) }, 9f, "VICTORY"),
-				(VC.Domination, capture, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Hotspot, 0, 0, 0), At(ET.Bot, 2, 9000, 9000) }, 10.5f, "VICTORY"),
 			};
 			foreach (var c in cases)
 			{

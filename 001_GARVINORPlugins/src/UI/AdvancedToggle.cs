@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace GARVINOR.Plugins.UI
 {
-	using UnityEngine;
+    using UnityEngine;
     /// <summary>
     /// a component for <see cref="Toggle"/> with more functions
     /// </summary>

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace GARVINOR.Plugins.UI
 {
-	using UnityEngine;
+    using UnityEngine;
     /// <summary>
     /// a component for <see cref="Text"/> which will display logs received via <see cref="Debug"/>
     /// </summary>

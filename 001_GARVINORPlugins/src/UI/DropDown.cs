@@ -5,7 +5,7 @@ using Object = UnityEngine.Object;
 
 namespace GARVINOR.Plugins.UI
 {
-	using UnityEngine;
+    using UnityEngine;
     /// <summary>
     /// component for a dropdown without using the built in <see cref="Dropdown"/> because it doesn't render within the bounds of a parent
     /// </summary>

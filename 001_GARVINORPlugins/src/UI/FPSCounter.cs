@@ -2,7 +2,7 @@ using UnityEngine.UI;
 
 namespace GARVINOR.Plugins.UI
 {
-	using UnityEngine;
+    using UnityEngine;
     /// <summary>
     /// a component for <see cref="Text"/> which will display the current frame rate of the game
     /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace GARVINOR.Plugins.UI
 {
-	using UnityEngine;
+    using UnityEngine;
     /// <summary>
     /// a component that allows UI drag and zoom based on user's input
     /// </summary>

@@ -1,7 +1,6 @@
-
 namespace GARVINOR.Plugins.UI
 {
-	using UnityEngine;
+    using UnityEngine;
     public class HiddenCanvas : AdvancedUIMonoBehaviour
     {
         public static HiddenCanvas Instance;

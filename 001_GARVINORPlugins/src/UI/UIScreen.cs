@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 
-
 using GARVINOR.Plugins.Audio;
 using GARVINOR.Plugins.Analytics;
 using GARVINOR.Plugins.Transform;
