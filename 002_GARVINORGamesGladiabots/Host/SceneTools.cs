@@ -34,7 +34,7 @@ namespace GARVINOR.Games.Gladiabots.Host
 			return go;
 		}
 
-		public static GameObject UI(string name, Transform parent)
+		public static GameObject UI(string name, Transform parent = null)
 		{
 			return Node(name, parent, true);
 		}

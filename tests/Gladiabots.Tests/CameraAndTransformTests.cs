@@ -1,10 +1,10 @@
 using GARVINOR.Plugins.Camera;
 using GARVINOR.Plugins.Transform;
 using GARVINOR.Plugins.UI;
+using GARVINOR.Games.Gladiabots.Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
-using static Gladiabots.Tests.Engine;
 using static UnityEngine.Inspector;
 
 namespace Gladiabots.Tests
@@ -14,7 +14,7 @@ namespace Gladiabots.Tests
 		private static CameraController MakeCamera(out Camera camera)
 		{
 			new GameObject("EventSystem").AddComponent<EventSystem>();
-			Make("Canvas").AddComponent<UIManager>();
+			SceneTools.UI("Canvas").AddComponent<UIManager>();
 			BoxCollider ground = new GameObject("Ground").AddComponent<BoxCollider>();
 			ground.size = new Vector3(100, 0.01f, 100);
 			GameObject support = new GameObject("Support");
@@ -151,14 +151,14 @@ namespace Gladiabots.Tests
 		public void AGUIControllerDragsAndZoomsItsTarget()
 		{
 			using var engine = new Engine();
-			GameObject canvas = Make("Canvas");
+			GameObject canvas = SceneTools.UI("Canvas");
 			canvas.AddComponent<Canvas>();
 			canvas.transform.localPosition = new Vector3(640, 360, 0);
-			GameObject content = Make("Content", canvas.transform);
+			GameObject content = SceneTools.UI("Content", canvas.transform);
 			GUIController controller = null;
 			Headless.Build(() =>
 			{
-				controller = Make("Zone", canvas.transform).AddComponent<GUIController>();
+				controller = SceneTools.UI("Zone", canvas.transform).AddComponent<GUIController>();
 				Set(controller, "dragTargetRectTfm", (RectTransform)content.transform);
 				Set(controller, "validDragButtons", new[] { PointerEventData.InputButton.Left });
 				Set(controller, "mouseWheelZoomSpeed", 1f);

@@ -14,11 +14,11 @@ using GARVINOR.Plugins.Rendering;
 using GARVINOR.Plugins.String;
 using GARVINOR.Plugins.Vector;
 using Newtonsoft.Json;
+using GARVINOR.Games.Gladiabots.Host;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
-using static Gladiabots.Tests.Engine;
 using static UnityEngine.Inspector;
 
 namespace Gladiabots.Tests
@@ -186,7 +186,7 @@ namespace Gladiabots.Tests
 		public void TheVersionLabelAndEntityMarkersShowTheirData()
 		{
 			using var engine = new Engine();
-			GameObject label = Make("Version");
+			GameObject label = SceneTools.UI("Version");
 			Text text = label.AddComponent<Text>();
 			label.AddComponent<GameVersionLabel>();
 			Headless.Step();

@@ -11,7 +11,6 @@ using GARVINOR.Plugins.Vector;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static Gladiabots.Tests.Engine;
 using static UnityEngine.Inspector;
 
 namespace Gladiabots.Tests
@@ -42,12 +41,12 @@ namespace Gladiabots.Tests
 			UIPanel panel = null;
 			Headless.Build(() =>
 			{
-				GameObject canvas = Make("Canvas");
+				GameObject canvas = SceneTools.UI("Canvas");
 				canvas.AddComponent<Canvas>();
 				manager = canvas.AddComponent<UIScreenManager>();
-				a = Set(Set(Make("A", canvas.transform).AddComponent<ScreenA>(), "defaultScreen", true), "hideOnStart", true);
-				b = Set(Make("B", canvas.transform).AddComponent<ScreenB>(), "hideOnStart", true);
-				panel = Set(Make("Panel", canvas.transform).AddComponent<UIPanel>(), "hideOnStart", true);
+				a = Set(Set(SceneTools.UI("A", canvas.transform).AddComponent<ScreenA>(), "defaultScreen", true), "hideOnStart", true);
+				b = Set(SceneTools.UI("B", canvas.transform).AddComponent<ScreenB>(), "hideOnStart", true);
+				panel = Set(SceneTools.UI("Panel", canvas.transform).AddComponent<UIPanel>(), "hideOnStart", true);
 				Set(panel, "showPosition", new Vector3(5, 6, 0));
 			});
 			Headless.Step();
@@ -77,11 +76,11 @@ namespace Gladiabots.Tests
 			Headless.Build(() =>
 			{
 				new GameObject("Pool").AddComponent<GameObjectPoolManager>();
-				GameObject prefab = Make("NamePfb");
+				GameObject prefab = SceneTools.UI("NamePfb");
 				prefab.AddComponent<Toggle>();
 				Set(prefab.AddComponent<NameElement>(), "advancedToggle", prefab.AddComponent<AdvancedToggle>());
 				prefab.SetActive(false);
-				list = Set(Make("List").AddComponent<NamesList>(), "elementPfb", prefab);
+				list = Set(SceneTools.UI("List").AddComponent<NamesList>(), "elementPfb", prefab);
 				((RectTransform)Get(list, "elementTableRT")).gameObject.AddComponent<ToggleGroup>();
 			});
 			list.SetData(new List<string> { "a", "b", "c" });

@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using GARVINOR.Plugins.Audio;
 using GARVINOR.Plugins.Localization;
 using GARVINOR.Plugins.UI;
+using GARVINOR.Games.Gladiabots.Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
-using static Gladiabots.Tests.Engine;
 using static UnityEngine.Inspector;
 
 namespace Gladiabots.Tests
@@ -15,7 +15,7 @@ namespace Gladiabots.Tests
 	{
 		private static Transform Canvas()
 		{
-			GameObject canvas = Make("Canvas");
+			GameObject canvas = SceneTools.UI("Canvas");
 			canvas.AddComponent<Canvas>();
 			canvas.AddComponent<UIManager>();
 			canvas.transform.localPosition = new Vector3(640, 360, 0);
@@ -43,15 +43,15 @@ namespace Gladiabots.Tests
 		{
 			using var engine = new Engine();
 			Transform canvas = Canvas();
-			GameObject optionPfb = Make("Option");
+			GameObject optionPfb = SceneTools.UI("Option");
 			optionPfb.AddComponent<DropDownOption>();
 			optionPfb.SetActive(false);
 			DropDown first = null, second = null;
 			Headless.Build(() =>
 			{
 				// Left empty, the list opens over the canvas.
-				first = Set(Set(Make("First", canvas).AddComponent<DropDown>(), "optionPfb", optionPfb), "parentRT", null);
-				second = Set(Set(Make("Second", canvas).AddComponent<DropDown>(), "optionPfb", optionPfb), "parentRT", null);
+				first = Set(Set(SceneTools.UI("First", canvas).AddComponent<DropDown>(), "optionPfb", optionPfb), "parentRT", null);
+				second = Set(Set(SceneTools.UI("Second", canvas).AddComponent<DropDown>(), "optionPfb", optionPfb), "parentRT", null);
 			});
 			Headless.Step();
 			var selected = new List<int>();
@@ -81,11 +81,11 @@ namespace Gladiabots.Tests
 		{
 			using var engine = new Engine();
 			Transform canvas = Canvas();
-			GameObject iconGO = Make("Icon", canvas);
+			GameObject iconGO = SceneTools.UI("Icon", canvas);
 			Image icon = iconGO.AddComponent<Image>();
 			icon.fillAmount = 0f;
 			iconGO.AddComponent<LongTouchIcon>();
-			LongTouch touch = Make("Touch", canvas).AddComponent<LongTouch>();
+			LongTouch touch = SceneTools.UI("Touch", canvas).AddComponent<LongTouch>();
 			var events = new List<string>();
 			touch.OnShortTouch += () => events.Add("short");
 			touch.OnLongTouch += () => events.Add("long");
@@ -118,28 +118,28 @@ namespace Gladiabots.Tests
 		{
 			using var engine = new Engine();
 			Transform canvas = Canvas();
-			HoverToggle hover = Make("Hover", canvas).AddComponent<HoverToggle>();
+			HoverToggle hover = SceneTools.UI("Hover", canvas).AddComponent<HoverToggle>();
 			SizePropagator propagator = null;
-			RectTransform target = (RectTransform)Make("Target", canvas).transform;
+			RectTransform target = (RectTransform)SceneTools.UI("Target", canvas).transform;
 			LayoutElement layout = target.gameObject.AddComponent<LayoutElement>();
 			Headless.Build(() =>
 			{
-				propagator = Make("Propagator", canvas).AddComponent<SizePropagator>();
+				propagator = SceneTools.UI("Propagator", canvas).AddComponent<SizePropagator>();
 				Set(propagator, "propagationRectTfm", target);
 				Set(propagator, "margin", new Vector2(10, 10));
 				Set(propagator, "minSize", new Vector2(0, 200));
 			});
 			propagator.RectTfm.sizeDelta = new Vector2(100, 50);
 			propagator.RectTfm.localScale = new Vector3(2, 2, 1);
-			FillScreen fill = Make("Fill", canvas).AddComponent<FillScreen>();
-			Button even = Make("Even", canvas).AddComponent<Button>(), odd = Make("Odd", canvas).AddComponent<Button>();
+			FillScreen fill = SceneTools.UI("Fill", canvas).AddComponent<FillScreen>();
+			Button even = SceneTools.UI("Even", canvas).AddComponent<Button>(), odd = SceneTools.UI("Odd", canvas).AddComponent<Button>();
 			foreach (Button button in new[] { even, odd })
 			{
 				LayoutElementColor color = button.gameObject.AddComponent<LayoutElementColor>();
 				Set(color, "evenColor", Color.blue);
 				Set(color, "oddColor", Color.red);
 			}
-			MessagePanel panel = Make("Message", canvas).AddComponent<MessagePanel>();
+			MessagePanel panel = SceneTools.UI("Message", canvas).AddComponent<MessagePanel>();
 			Headless.Step();
 
 			RectTransform toggled = (RectTransform)Get(hover, "toggleRT");
@@ -170,15 +170,15 @@ namespace Gladiabots.Tests
 		{
 			using var engine = new Engine();
 			Transform canvas = Canvas();
-			RectTransform model = (RectTransform)Make("Model", canvas).transform;
+			RectTransform model = (RectTransform)SceneTools.UI("Model", canvas).transform;
 			model.localPosition = new Vector3(100, 50, 0);
 			model.sizeDelta = new Vector2(200, 40);
 			UIRectTransformSync uiSync = null;
 			WorldRectTransformSync worldSync = null;
 			Headless.Build(() =>
 			{
-				uiSync = Set(Make("UISync", canvas).AddComponent<UIRectTransformSync>(), "synchedRectTfm", null);
-				worldSync = Set(Make("WorldSync", canvas).AddComponent<WorldRectTransformSync>(), "synchedRectTfm", null);
+				uiSync = Set(SceneTools.UI("UISync", canvas).AddComponent<UIRectTransformSync>(), "synchedRectTfm", null);
+				worldSync = Set(SceneTools.UI("WorldSync", canvas).AddComponent<WorldRectTransformSync>(), "synchedRectTfm", null);
 			});
 			uiSync.SetModel(model, new Vector3(5, 5, 0), new Vector2(20, 10));
 			Assert.Equal(model.position + new Vector3(5, 5, 0), uiSync.RectTfm.position);
@@ -206,8 +206,8 @@ namespace Gladiabots.Tests
 			Transform canvas = Canvas();
 			AudioManager audio = Audio();
 			AudioSource sfx = (AudioSource)Get(audio, "unscaledSFXAudioSrc");
-			UIPanel panel = Set(Make("Panel", canvas).AddComponent<UIPanel>(), "hideOnStart", true);
-			GameObject buttonGO = Make("Button", canvas);
+			UIPanel panel = Set(SceneTools.UI("Panel", canvas).AddComponent<UIPanel>(), "hideOnStart", true);
+			GameObject buttonGO = SceneTools.UI("Button", canvas);
 			Button button = buttonGO.AddComponent<Button>();
 			buttonGO.AddComponent<Animator>();
 			int clicks = 0;
@@ -237,9 +237,9 @@ namespace Gladiabots.Tests
 			Assert.Equal(1, clicks);
 			Assert.False(panel.IsShown());
 
-			GameObject toggleGO = Make("Toggle", canvas);
+			GameObject toggleGO = SceneTools.UI("Toggle", canvas);
 			Toggle toggle = toggleGO.AddComponent<Toggle>();
-			RectTransform on = (RectTransform)Make("On", canvas).transform, off = (RectTransform)Make("Off", canvas).transform;
+			RectTransform on = (RectTransform)SceneTools.UI("On", canvas).transform, off = (RectTransform)SceneTools.UI("Off", canvas).transform;
 			AdvancedToggle advancedToggle = null;
 			Headless.Build(() =>
 			{
@@ -274,15 +274,15 @@ namespace Gladiabots.Tests
 				var categories = new[] { new LocalizationManager.Category { Name = "UI", Entries = new[] { new LocalizationManager.Entry { Key = "PLAY", Localizations = new LocalizationManager.Localizations { en = "Play!" } } } } };
 				Set(new GameObject("Localization").AddComponent<LocalizationManager>(), "categories", categories);
 			});
-			GameObject textGO = Make("Text", canvas);
+			GameObject textGO = SceneTools.UI("Text", canvas);
 			Text text = textGO.AddComponent<Text>();
 			text.text = "PLAY";
 			Set(textGO.AddComponent<AdvancedText>(), "localizationCategory", "UI");
-			GameObject fpsGO = Make("FPS", canvas);
+			GameObject fpsGO = SceneTools.UI("FPS", canvas);
 			Text fps = fpsGO.AddComponent<Text>();
 			fpsGO.AddComponent<FPSCounter>();
 			Application.targetFrameRate = 60;
-			GameObject consoleGO = Make("Console", canvas);
+			GameObject consoleGO = SceneTools.UI("Console", canvas);
 			Text console = consoleGO.AddComponent<Text>();
 			Set(consoleGO.AddComponent<ConsoleUI>(), "maxLogCount", 2);
 
