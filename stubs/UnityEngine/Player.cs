@@ -159,6 +159,9 @@ namespace UnityEngine
             button = PointerEventData.InputButton.Left, position = position, pointerEnter = over,
         };
 
+        /// <summary>The object the pointer rests over between lines (set by hover).</summary>
+        static GameObject hovered;
+
         static void Over(GameObject go, Vector2 position)
         {
             Input.mousePosition = new Vector3(position.x, position.y, 0);
@@ -231,7 +234,7 @@ namespace UnityEngine
                 CallMouse(collider.gameObject, "OnMouseUpAsButton");
             }
             Headless.Step();
-            Over(null, position);
+            Over(hovered, position);
             return true;
         }
 
@@ -279,7 +282,7 @@ namespace UnityEngine
             Run<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
             Run<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
             Headless.Step();
-            Over(null, end);
+            Over(hovered, end);
             return true;
         }
 
@@ -303,8 +306,6 @@ namespace UnityEngine
             Over(hovered, position);
             return true;
         }
-
-        static GameObject hovered;
 
         /// <summary>The pointer leaves the object it was over and enters this one (or none).</summary>
         static bool Hover(GameObject go)
