@@ -128,6 +128,7 @@ namespace Gladiabots.Tests
 			Assert.Equal(1000L, 1000000L.Sqrt());
 			Assert.Equal(-1, (-4).Sqrt());
 			Assert.Equal(-90f, 270f.Minus180Plus180Angle());
+			Assert.Equal(90f, (-270f).Minus180Plus180Angle());
 			Assert.Equal("01:01:05", 3665f.DurationToString());
 
 			Assert.Equal(KeyCode.Space, "Space".ToEnum<KeyCode>());

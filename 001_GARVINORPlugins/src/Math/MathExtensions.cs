@@ -79,6 +79,7 @@ namespace GARVINOR.Plugins.Math
 		{
 			float finalAngle = rawAngle % 360;
 			if (finalAngle > 180) finalAngle -= 360;
+			else if (finalAngle <= -180) finalAngle += 360;
 			return finalAngle;
 		}
 		
