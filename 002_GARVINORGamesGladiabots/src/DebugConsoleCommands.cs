@@ -134,6 +134,13 @@ namespace GARVINOR.Games.Gladiabots
 			WWW www = new WWW(resetURL, form);
 			        
 			yield return www;
+			string error = www.error;
+			www.Dispose();
+			if (!string.IsNullOrEmpty(error))
+			{
+				Debug.LogErrorFormat("Player data reset failed: {0}", error);
+				yield break;
+			}
 			
 			PlayerPrefs.DeleteAll();
 			Debug.Log("Player data reset, application needs to be restarted");

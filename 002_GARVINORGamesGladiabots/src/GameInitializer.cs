@@ -33,7 +33,7 @@ namespace GARVINOR.Games.Gladiabots
 
             // Set platform specific values
             Debug.Log("Setting target frame rate");
-            Application.targetFrameRate = modileTargetFrameRate;
+            Application.targetFrameRate = Application.isMobilePlatform ? modileTargetFrameRate : defaultTargetFrameRate;
 
             // Fetch data from the web
             Debug.Log("Syncing player data from the web");

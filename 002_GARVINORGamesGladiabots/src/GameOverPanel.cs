@@ -45,7 +45,7 @@ public class GameOverPanel : UIPanel
 
         nextLevelButton.interactable = (victory && ((nextMission == null) || nextMission.IsUnlocked()));
         retryButton.SetVisibility(!victory);
-        replayButton.SetVisibility(victory && (currentMission.IsTutorialMission() == false));
+        replayButton.SetVisibility(victory && (currentMission != null) && (currentMission.IsTutorialMission() == false));
 
         Show();
     }
@@ -71,10 +71,14 @@ public class GameOverPanel : UIPanel
             var gameScreen = UIScreenManager.Instance.GetScreen<GameScreen>();
             gameScreen.Init(nextMission, true, includeTimer: true, quitOnVictory: false);
         }
-        else if (currentMission.IsTutorialMission())
+        else if (currentMission != null && currentMission.IsTutorialMission())
         {
             var screen = UIScreenManager.Instance.GetScreen<MainMenuScreen>();
             screen.Show();
+        }
+        else
+        {
+            backScreen.Show();
         }
 
         Hide();

@@ -68,7 +68,7 @@ namespace GARVINOR.Games.Gladiabots
 
 			GladiabotsGame.Instance.LoadMatch(this.match, this.mission);
 
-			string objective = !this.mission.IntroductionOverride.IsNullOrEmpty() ? this.mission.IntroductionOverride : this.match.VictoryCondition.ToString();
+			string objective = (this.mission != null && !this.mission.IntroductionOverride.IsNullOrEmpty()) ? this.mission.IntroductionOverride : this.match.VictoryCondition.ToString();
 			objectiveLabel.text = objective;
 
 			objectiveIntro.Hide();
@@ -83,7 +83,7 @@ namespace GARVINOR.Games.Gladiabots
 
 			Show();
 
-			ScreenTitle.Instance.SetTitle(mission.Name);
+			ScreenTitle.Instance.SetTitle(mission != null ? mission.Name : null);
 		}
 
 		protected override string GetBGMName()
@@ -109,7 +109,10 @@ namespace GARVINOR.Games.Gladiabots
 		public void RestartGame()
 		{
 			GladiabotsGame.Instance.StopGame();
-			Init(mission, false, false);
+			if (mission != null)
+				Init(mission, false, false);
+			else
+				Init(match, null, false);
 		}
 
 		public void OnPlayButtonClick()

@@ -63,7 +63,7 @@ namespace GARVINOR.Games.Gladiabots
             // Override first AI if tutorial mission
             if(!mission.PlayerTutorialAIName.IsNullOrEmpty())
             {
-                if (mission.SetPlayerAIOnFirstLaunch || mission.IsComplete())
+                if ((mission.SetPlayerAIOnFirstLaunch && !mission.HasAlreadyBeenLaunched()) || mission.IsComplete())
                 {
                     // Make sure we have tutorial ai in the Player storage manager
                     if (mission.IsComplete())
@@ -80,7 +80,7 @@ namespace GARVINOR.Games.Gladiabots
                     if (canChangeAI)
                     {
                         // Set it on first launch or when mission is complete (failed and replayed)
-                        if (mission.SetPlayerAIOnFirstLaunch || mission.IsComplete())
+                        if ((mission.SetPlayerAIOnFirstLaunch && !mission.HasAlreadyBeenLaunched()) || mission.IsComplete())
                         {
                             Debug.LogFormat("Tutorial: Reseting AI to '{0}'", mission.PlayerTutorialAIName);
 
@@ -150,8 +150,11 @@ namespace GARVINOR.Games.Gladiabots
         {
             base.CopyData(originalObject);
             Mission originalMission = (Mission) originalObject;
+            ID = originalMission.ID;
+            MapID = originalMission.MapID;
             VictoryCondition = originalMission.VictoryCondition;
             PlayerTutorialAIName = originalMission.PlayerTutorialAIName;
+            SetPlayerAIOnFirstLaunch = originalMission.SetPlayerAIOnFirstLaunch;
             CPUAIName = originalMission.CPUAIName;
             PlayerBotConfigName = originalMission.PlayerBotConfigName;
             CPUBotConfigName = originalMission.CPUBotConfigName;

@@ -294,13 +294,17 @@ namespace GARVINOR.Games.Gladiabots
 		}
 		private IEnumerator WaitForBotViewerHasBallCoroutine(bool hasBall)
 		{
+			TutorialStep step = GetCurrentStep() ;
 			yield return GetBotViewersCoroutine() ;
 			BotViewer botViewer = botViewers[0] ;
-			while(botViewer.Bot.HasBall() != hasBall)
+			while(botViewer.Bot.HasBall() != hasBall && GetCurrentStep() == step)
 			{
 				yield return null ;
 			}
-			NextStep() ;
+			if(GetCurrentStep() == step)
+			{
+				NextStep() ;
+			}
 		}
 		public void WaitForBotSelection()
 		{
@@ -308,11 +312,15 @@ namespace GARVINOR.Games.Gladiabots
 		}
 		private IEnumerator WaitForBotSelectionCoroutine()
 		{
-			while(GladiabotsGame.Instance.SelectedBotViewer == null)
+			TutorialStep step = GetCurrentStep() ;
+			while(GladiabotsGame.Instance.SelectedBotViewer == null && GetCurrentStep() == step)
 			{
 				yield return null ;
 			}
-			NextStep() ;
+			if(GetCurrentStep() == step)
+			{
+				NextStep() ;
+			}
 		}
 				
 		public void WaitForGameOver()
@@ -321,11 +329,15 @@ namespace GARVINOR.Games.Gladiabots
 		}
 		private IEnumerator WaitForGameOverCoroutine()
 		{
-			while(!GladiabotsGame.Instance.IsGameOver || !GameOverPanel.Instance.IsShown())
+			TutorialStep step = GetCurrentStep() ;
+			while((!GladiabotsGame.Instance.IsGameOver || !GameOverPanel.Instance.IsShown()) && GetCurrentStep() == step)
 			{
 				yield return null ;
 			}
-			NextStep() ;
+			if(GetCurrentStep() == step)
+			{
+				NextStep() ;
+			}
 		}
 		
 		public void WaitForVisibility(RectTransform rectTfm, bool visibility)
@@ -334,12 +346,17 @@ namespace GARVINOR.Games.Gladiabots
 		}
 		private IEnumerator WaitForVisibilityCoroutine(RectTransform rectTfm, bool visibility)
 		{
+			// The wait ends with its step, when another trigger advanced it first.
+			TutorialStep step = GetCurrentStep() ;
 			yield return null ;
-			while(rectTfm.IsShownInHierarchy() != visibility)
+			while(rectTfm.IsShownInHierarchy() != visibility && GetCurrentStep() == step)
 			{
 				yield return null ;
 			}
-			NextStep() ;
+			if(GetCurrentStep() == step)
+			{
+				NextStep() ;
+			}
 		}
 
 		private void HighlightUIElement(RectTransform parentRectTfm, string childName)
@@ -570,19 +587,24 @@ namespace GARVINOR.Games.Gladiabots
 		private bool cancelNextStepWait ;
 		private IEnumerator WaitForStepTimeoutCoroutine(float timeout)
 		{
+			TutorialStep step = GetCurrentStep() ;
 			yield return null ;
 			cancelNextStepWait = false ;
 			
 			float startTime = Time.realtimeSinceStartup ;
 			while(Time.realtimeSinceStartup < startTime + timeout)
 			{
-				if(cancelNextStepWait)
+				// The next step's timeout resets the shared flag, so the step itself tells too.
+				if(cancelNextStepWait || GetCurrentStep() != step)
 				{
 					yield break ;
 				}
 				yield return null ;
 			}
-			NextStep() ;
+			if(GetCurrentStep() == step)
+			{
+				NextStep() ;
+			}
 		}
 		public void OnNextButtonClick()
 		{
@@ -641,6 +663,7 @@ namespace GARVINOR.Games.Gladiabots
 		private void HighlightUIElement(RectTransform targetRectTfm)
 		{
 			TutorialStep step = GetCurrentStep() ;
+			if(step == null) return ;
 			UITutorialHighlighter hightlighter = uiHightlighters[nextUIHightlighterIndex++] ;
 			hightlighter.HighlightUI(targetRectTfm, step.HighlightScreenOffset, step.HighlightSizeDelta, step.HighlightWait) ;
 		}
@@ -648,6 +671,7 @@ namespace GARVINOR.Games.Gladiabots
 		private void HighlightWorldElement(Transform targetTfm)
 		{
 			TutorialStep step = GetCurrentStep() ;
+			if(step == null) return ;
 			WorldTutorialHighlighter hightlighter = worldHightlighters[nextWorldHightlighterIndex++] ;
 			hightlighter.HighlightWorld(targetTfm, step.HighlightWorldOffset, step.HighlightScreenOffset, step.HighlightSizeDelta, step.HighlightWait) ;
 		}

@@ -54,10 +54,10 @@ namespace Gladiabots.Tests
 
 		public static readonly AI Idle = Ai(Root(1), Act(1, AINodeAction.Idle));
 
-		/// <summary>Loads the match through GameScreen, as a mission does, with the test mission.</summary>
+		/// <summary>Loads the match through GameScreen, as a mission does, with the test mission or none.</summary>
 		public static void Load(AI player1, AI player2, IEnumerable<Map.EntityData> entities,
 			GladiabotsGame.VictoryCondition victory = GladiabotsGame.VictoryCondition.BestScore, long timeout = 0,
-			BotConfig config1 = null, BotConfig config2 = null)
+			BotConfig config1 = null, BotConfig config2 = null, bool withMission = true)
 		{
 			var map = new Map();
 			map.Entities.AddRange(entities);
@@ -68,7 +68,7 @@ namespace Gladiabots.Tests
 				Player1BotConfig = config1 ?? GladiabotsGame.Instance.GetBotConfig("Player"),
 				Player2BotConfig = config2 ?? GladiabotsGame.Instance.GetBotConfig("CPU"),
 			};
-			Mission mission = TestMissionStorageManager.Instance.GetObjects()[0];
+			Mission mission = withMission ? TestMissionStorageManager.Instance.GetObjects()[0] : null;
 			UIScreenManager.Instance.GetScreen<GameScreen>().Init(match, mission, false);
 		}
 

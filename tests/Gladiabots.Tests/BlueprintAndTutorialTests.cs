@@ -93,6 +93,12 @@ namespace Gladiabots.Tests
 			Assert.Equal("First fight", GladiabotsGame.Instance.Mission.Name);
 			Assert.False(game.Shown("Canvas/GameOverPanel"));
 			Assert.Equal("Select", TutorialManager.Instance.GetCurrentStep().Name);
+
+			// Launched again, the mission keeps the AI the player changed since its first launch.
+			Assert.Equal("Tuto2", PlayerAIStorageManager.Instance.GetObjects()[0].Name);
+			PlayerAIStorageManager.Instance.GetObjects()[0].Name = "Mine";
+			GARVINOR.Plugins.UI.UIScreenManager.Instance.GetScreen<GameScreen>().Init(GladiabotsGame.Instance.Mission);
+			Assert.Equal("Mine", GladiabotsGame.Instance.Match.Player1AI.Name);
 		}
 
 		[Fact]
@@ -129,6 +135,26 @@ namespace Gladiabots.Tests
 
 			game.Do("click PlayButton", "wait 31");
 			Assert.Equal("End", TutorialManager.Instance.GetCurrentStep().Name);
+		}
+
+		[Fact]
+		public void AStepsWaitsEndWhenAnotherConditionEndsTheStep()
+		{
+			using var game = new Game();
+			foreach (Mission mission in TutorialMissionStorageManager.Instance.GetObjects().GetRange(0, 2))
+				GladiabotsPlayerStatManager.Instance.SetStat(mission.GetVictoryCountStatKey(), 1);
+			// The first step also ends once the game screen shows, and the second also times out.
+			TutorialStep[] steps = ((MissionTutorial[])Inspector.Get(TutorialManager.Instance, "missionTutorials"))[2].Steps;
+			steps[0].TriggerDisplay = (RectTransform)Headless.FindByPath("Canvas/GameScreen").transform;
+			steps[1].Timeout = 4;
+			game.Do("click TutorialButton", "click \"Your own AI\"", "wait 3");
+			Assert.Equal("Result", TutorialManager.Instance.GetCurrentStep().Name);
+			game.Do("click PlayButton", "wait 2");
+			Assert.Equal("End", TutorialManager.Instance.GetCurrentStep().Name);
+			// The game over panel the second step also waited for no longer moves the tutorial on.
+			game.Do("wait 30");
+			Assert.True(game.Shown("Canvas/GameOverPanel"));
+			Assert.True(TutorialManager.Instance.IsRunning());
 		}
 	}
 }

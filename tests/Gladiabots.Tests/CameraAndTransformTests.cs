@@ -71,6 +71,13 @@ namespace Gladiabots.Tests
 
 			MoveMouse(0, new Vector2(640, 360), new Vector2(640, 360));
 			Assert.Equal(1, clicks);
+			// A UI action that cancels the click on its release frame keeps it from the world.
+			Input.SetMouseButton(0, true);
+			Headless.Step();
+			Input.SetMouseButton(0, false);
+			controller.CancelLeftClick();
+			Headless.Step();
+			Assert.Equal(1, clicks);
 			MoveMouse(0, new Vector2(640, 360), new Vector2(740, 360));
 			Assert.Equal(1, clicks);
 			Assert.True(support.position.x < -1f, "the ground under the pointer follows it");
@@ -175,6 +182,13 @@ namespace Gladiabots.Tests
 			Input.SetAxis("Mouse ScrollWheel", 5f);
 			Headless.Step();
 			Assert.Equal(2f, content.transform.localScale.x);
+
+			// With the default bounds, the wheel leaves the scale as it is.
+			GameObject other = SceneTools.UI("Other", canvas.transform);
+			Headless.Build(() => Set(SceneTools.UI("OtherZone", canvas.transform).AddComponent<GUIController>(), "dragTargetRectTfm", (RectTransform)other.transform));
+			Input.SetAxis("Mouse ScrollWheel", 5f);
+			Headless.Step();
+			Assert.Equal(1f, other.transform.localScale.x);
 		}
 	}
 }

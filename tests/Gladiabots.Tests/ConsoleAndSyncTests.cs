@@ -148,9 +148,30 @@ namespace Gladiabots.Tests
 			var down = new PlayerDataServer(port);
 			down.Dispose();
 			Environment.SetEnvironmentVariable("GLADIABOTS_SERVER_URL", "http://127.0.0.1:" + port);
-			using var game = new Game(down);
-			Assert.Equal("My AI", PlayerAIStorageManager.Instance.GetObjects()[0].Name);
-			Assert.Equal(1, GladiabotsPlayerStatManager.Instance.GetStatInt(GladiabotsPlayerStatManager.GameLaunchCount));
+			using (var game = new Game(down))
+			{
+				Assert.Equal("My AI", PlayerAIStorageManager.Instance.GetObjects()[0].Name);
+				Assert.Equal(1, GladiabotsPlayerStatManager.Instance.GetStatInt(GladiabotsPlayerStatManager.GameLaunchCount));
+			}
+
+			// A server that answers every request with a bare OK: the pulls fail, the game boots and pushes.
+			using var listener = new System.Net.HttpListener();
+			listener.Prefixes.Add(down.Url + "/");
+			listener.Start();
+			System.Threading.Tasks.Task.Run(() =>
+			{
+				while (listener.IsListening)
+				{
+					try { System.Net.HttpListenerContext context = listener.GetContext(); context.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("OK")); context.Response.Close(); }
+					catch (Exception) { return; }
+				}
+			});
+			List<string> logs = CaptureLogs();
+			using (var game = new Game(down))
+			{
+				Assert.Contains(logs, l => l.EndsWith("Player data pull failed (www ok): OK"));
+				Assert.Contains(logs, l => l.EndsWith("Player data successfully pushed!"));
+			}
 		}
 	}
 }

@@ -56,6 +56,10 @@ namespace Gladiabots.Tests
 			manager.DisplayScreen<ScreenB>();
 			Assert.False(a.IsShown());
 			Assert.Same(a, manager.PreviousScreen);
+			// The current screen shown again keeps the previous one.
+			b.Hide();
+			b.Show();
+			Assert.Same(a, manager.PreviousScreen);
 			manager.DisplayPreviousScreen();
 			Assert.Same(a, manager.CurrentScreen);
 			Assert.Same(b, manager.PreviousScreen);
@@ -162,6 +166,8 @@ namespace Gladiabots.Tests
 		{
 			using var engine = new Engine();
 			TestGame game = MakeGame(maxTurnPerFrame: 1);
+			// An entity registers before any clear.
+			Assert.Equal(1, new TestEntity(1, Vector3L.zero).ID);
 			game.ClearAllEntities();
 			var a = new TestEntity(1, Vector3L.zero);
 			var b = new TestEntity(2, Vector3L.zero);

@@ -180,16 +180,18 @@ namespace Gladiabots.Tests
 		public void TheMatchEndsAsItsVictoryConditionSays()
 		{
 			AI attack = Ai(Root(1, 2), Act(1, AN.Attack, AT.Enemy), Act(2, AN.MoveToward, AT.Enemy));
-			var cases = new (VC condition, AI ai, Map.EntityData[] map, float seconds, string title)[]
+			var cases = new (VC condition, AI ai, Map.EntityData[] map, float seconds, string title, bool withMission)[]
 			{
-				(VC.BestScore, Idle, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Base, 1, 0, -8000), At(ET.Base, 2, 0, 8000), At(ET.Bot, 2, 9000, 9000) }, 10.5f, "DEFEAT"),
-				(VC.Elimination, Idle, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Bot, 2, 9000, 9000) }, 10.5f, "DEFEAT"),
-				(VC.Elimination, attack, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Bot, 2, 0, 0) }, 9f, "VICTORY"),
+				(VC.BestScore, Idle, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Base, 1, 0, -8000), At(ET.Base, 2, 0, 8000), At(ET.Bot, 2, 9000, 9000) }, 10.5f, "DEFEAT", true),
+				(VC.Elimination, Idle, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Bot, 2, 9000, 9000) }, 10.5f, "DEFEAT", true),
+				(VC.Elimination, attack, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Bot, 2, 0, 0) }, 9f, "VICTORY", true),
+				// A match loaded with no mission plays and ends the same way.
+				(VC.Elimination, attack, new[] { At(ET.Bot, 1, 0, -6000), At(ET.Bot, 2, 0, 0) }, 9f, "VICTORY", false),
 			};
 			foreach (var c in cases)
 			{
 				using var game = new Game();
-				Load(c.ai, null, c.map, c.condition, 10000);
+				Load(c.ai, null, c.map, c.condition, 10000, withMission: c.withMission);
 				Play(c.seconds);
 				Assert.True(GladiabotsGame.Instance.IsGameOver, c.condition + " " + c.title);
 				Assert.Equal(c.title, game.Text("Canvas/GameOverPanel/titleLabel"));

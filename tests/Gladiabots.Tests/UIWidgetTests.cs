@@ -111,6 +111,16 @@ namespace Gladiabots.Tests
 			Headless.Wait(0.8f);
 			touch.OnPointerUp(data);
 			Assert.Equal(new[] { "short" }, events);
+
+			// Moving away after the long press is complete keeps it a long one.
+			events.Clear();
+			Input.mousePosition = Vector3.zero;
+			touch.OnPointerDown(data);
+			Headless.Wait(0.8f);
+			Input.mousePosition = new Vector3(50, 0, 0);
+			Headless.Step();
+			touch.OnPointerUp(data);
+			Assert.Equal(new[] { "long", "long up" }, events);
 		}
 
 		[Fact]
@@ -257,6 +267,14 @@ namespace Gladiabots.Tests
 			Assert.True(on.IsShown());
 			Assert.False(off.IsShown());
 			Assert.Equal(1, toggleClicks);
+
+			// A button with no Animator is enabled all the same.
+			var exceptions = new List<string>();
+			Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+			GameObject plainGO = SceneTools.UI("Plain", canvas);
+			plainGO.AddComponent<Button>();
+			plainGO.AddComponent<AdvancedButton>();
+			Assert.Empty(exceptions);
 
 			UIHideTest hideTest = Set(new GameObject("HideTest").AddComponent<UIHideTest>(), "rectTfm", on);
 			Input.SetKey(KeyCode.Space, true);

@@ -229,10 +229,10 @@ namespace GARVINOR.Plugins.Camera
             {
                 // A release is handled even over UI, so a drag that ends on a button still stops.
                 leftClick = false;
-                if (!IsDragging)
+                if (!IsDragging && !ignoreLeftClickThisFrame)
                 {
-                    // A press and release with no drag in between raises the event; a drag
-                    // suppresses it.
+                    // A press and release with no drag in between raises the event; a drag, or a
+                    // UI action that called CancelLeftClick this frame, suppresses it.
                     TriggerOnMouseUpWithoutDrag();                    
                 }
                 IsDragging = false;
@@ -540,7 +540,7 @@ namespace GARVINOR.Plugins.Camera
                         // button is not treated as a tap.
                         doubleTouchReleased = true;
                     }
-                    else if (!IsDragging)
+                    else if (!IsDragging && !ignoreLeftClickThisFrame)
                     {
                         TriggerOnMouseUpWithoutDrag();
                     }

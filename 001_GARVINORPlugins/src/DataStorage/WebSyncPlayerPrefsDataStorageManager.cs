@@ -264,20 +264,28 @@ namespace GARVINOR.Plugins.DataStorage
             {
                 // After the prefix the text is version, separator, serial. With the defaults,
                 // "OK7|abc" yields remoteVersion 7 and serial "abc"; any text after a second
-                // separator is not part of the serial.
+                // separator is not part of the serial. A reply without a separator or a number
+                // fails like any other.
                 string getData = www.text.Substring(pullOKResponsePrefix.Length);
                 string[] getDataSplit = getData.Split(pullDataSeparator);
 
-                remoteVersion = int.Parse(getDataSplit[0]);
-                objectsSerial = getDataSplit[1];
+                if (getDataSplit.Length > 1 && int.TryParse(getDataSplit[0], out remoteVersion))
+                {
+                    objectsSerial = getDataSplit[1];
 
-                Debug.LogFormat("{0}: Player data successfully pulled (remoteVersion={1})!", GetType(), remoteVersion);
-                success = true;
+                    Debug.LogFormat("{0}: Player data successfully pulled (remoteVersion={1})!", GetType(), remoteVersion);
+                    success = true;
+                }
+                else
+                {
+                    Debug.LogWarningFormat("{0}: Player data pull failed (www ok): {1}", GetType(), www.text);
+                }
             }
             else
             {
                 Debug.LogWarningFormat("{0}: Player data pull failed (www ok): {1}", GetType(), www.text);
             }
+            www.Dispose();
 
             // The flags are cleared before the success handler runs, so saves made inside it are
             // not refused by the already-pulling check in PushPlayerData.
@@ -425,6 +433,7 @@ namespace GARVINOR.Plugins.DataStorage
             {
                 Debug.LogWarningFormat("{0}: Player data push failed (www ok): {1}", GetType(), www.text);
             }
+            www.Dispose();
 
             // The push flag is cleared before ReloadObjects, so a pull or push started by the
             // reload is not refused as overlapping this push.

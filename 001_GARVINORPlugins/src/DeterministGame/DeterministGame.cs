@@ -141,10 +141,9 @@ namespace GARVINOR.Plugins.DeterministGame
 
 
         /// <summary>
-        /// Has no initializer; the shown code assigns it only through CollectionTools.Init, in
-        /// ClearAllEntities and the turn phases.
+        /// Starts empty, so entities can register before the first ClearAllEntities.
         /// </summary>
-        protected List<Entity> entities;
+        protected List<Entity> entities = new List<Entity>();
 
         /// <summary>
         /// Reusable snapshot that each turn phase iterates, so entities can register or unregister

@@ -11,7 +11,7 @@ namespace GARVINOR.Plugins.Layer
 		
 		public static bool ContainLayer(this int mask, int layer)
 		{
-			return (mask & 1 << layer)!=0;
+			return layer >= 0 && (mask & 1 << layer)!=0;
 		}
 		
 		public static bool ContainLayer(this int mask, string layer)
@@ -21,7 +21,8 @@ namespace GARVINOR.Plugins.Layer
 		
 		public static int GetAddLayer(this int mask, string layer)
 		{
-			return mask | 1 << LayerMask.NameToLayer(layer);
+			int layerIndex = LayerMask.NameToLayer(layer);
+			return layerIndex < 0 ? mask : mask | 1 << layerIndex;
 		}
 	}
 }

@@ -41,7 +41,7 @@ namespace GARVINOR.Plugins.UI
 
 		private void OnEnable()
 		{
-			animator.SetBool("IsMobilePlatform", Application.isMobilePlatform);
+			if (animator != null) animator.SetBool("IsMobilePlatform", Application.isMobilePlatform);
 		}
 
 		private void Update()

@@ -47,11 +47,11 @@ namespace GARVINOR.Plugins.UI
         /// <summary>
         /// lower clamped localScale
         /// </summary>
-        [SerializeField, HideConditional("canZoom", true)] protected float zoomMinLocalScale = 0;
+        [SerializeField, HideConditional("canZoom", true)] protected float zoomMinLocalScale = 1;
         /// <summary>
         /// upper clamped localScale
         /// </summary>
-        [SerializeField, HideConditional("canZoom", true)] protected float zoomMaxLocalScale = 0;
+        [SerializeField, HideConditional("canZoom", true)] protected float zoomMaxLocalScale = 1;
         /// <summary>
         /// allow using touch controls inside the editor
         /// </summary>
@@ -308,8 +308,7 @@ namespace GARVINOR.Plugins.UI
             
             CheckDrag();
 
-            if (!Application.isMobilePlatform ||
-                Application.isEditor && !simulateTouchControlsInEditor)
+            if (Application.isEditor ? !simulateTouchControlsInEditor : !Application.isMobilePlatform)
             {
                 CheckDesktopInputs();
             }

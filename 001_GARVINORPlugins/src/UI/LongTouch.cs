@@ -76,7 +76,8 @@ namespace GARVINOR.Plugins.UI
 		{
 			if (this.isTouched == false) return;
 
-			if (Vector3.Distance(this.touchStartScreenPos, Input.mousePosition) > this.maxScreenPosDelta)
+			// A completed long press is not cancelled by moving away before the release.
+			if (LongTouchIcon.Instance.Icon.fillAmount < 1.0f && Vector3.Distance(this.touchStartScreenPos, Input.mousePosition) > this.maxScreenPosDelta)
 			{
 				this.StopLongTouch();
 				return;

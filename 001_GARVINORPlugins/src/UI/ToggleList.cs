@@ -113,7 +113,8 @@ namespace GARVINOR.Plugins.UI
         
         public void SelectNextElement()
         {
-            int currentIndex = GetSelectedElementIndex();
+            // With no selection, the next element is the first one.
+            int currentIndex = GetSelectedElements().Count > 0 ? GetSelectedElementIndex() : -1;
             if (currentIndex >= uiElements.Count-1) return;
             
             SelectElementByIndex(currentIndex+1);

@@ -46,7 +46,8 @@ namespace GARVINOR.Plugins.UI
 		{
 			// Example: showing A then B leaves previous A and current B; DisplayPreviousScreen
 			// then shows A and makes B previous, so repeated back calls alternate between the two.
-			if (this.CurrentScreen != null && this.PreviousScreen != this.CurrentScreen)
+			// Showing the current screen again keeps the previous one.
+			if (this.CurrentScreen != null && this.PreviousScreen != this.CurrentScreen && screen != this.CurrentScreen)
 			{
 				this.PreviousScreen = this.CurrentScreen;
 			}
