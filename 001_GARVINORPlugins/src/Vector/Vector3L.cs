@@ -31,7 +31,7 @@ namespace GARVINOR.Plugins.Vector
 
 		public long Magnitude()
 		{
-			return (long)System.Math.Sqrt((double)SqrMagnitude());
+			return (long)System.Math.Sqrt(SqrMagnitude());
 		}
 
 		public static long Distance(Vector3L a, Vector3L b)
